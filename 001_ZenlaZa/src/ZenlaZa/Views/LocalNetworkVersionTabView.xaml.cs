@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+using ZenlaZa.Data;
+using ZenlaZa.Globals;
+
+
+namespace ZenlaZa.Views
+{
+    /// <summary>
+    /// Interaction logic for LocalNetworkVersionTabView.xaml
+    /// </summary>
+    public partial class LocalNetworkVersionTabView : UserControl
+    {
+        public LocalNetworkVersionTabView()
+        {
+            InitializeComponent();
+        }
+    }
+}
