@@ -176,7 +176,7 @@ namespace ZenlaZa.Models
             wsd.strPWWorkspaceDesc = "Name";
             if (asNonAdmin)
             {
-                wsd.boolEnableDontConfigure = true;
+                wsd.boolEnableDontConfigure = false;
             }
             WorkSpaceDirs.Add(wsd);
         }

@@ -207,7 +207,7 @@ namespace ZenlaZa.Models
                         {
                             using (XmlReader reader = XmlReader.Create(sbFileName.ToString()))
                             {
-                                reader.ReadToFollowing("ElviFenWorkSpaceInfo");
+                                reader.ReadToFollowing("OHDOTCEv02WorkSpaceInfo");
                                 reader.MoveToFirstAttribute();
 
                                 do

@@ -112,6 +112,7 @@ namespace ZenlaZa.ViewModels
 
                 }
                 this.OnPropertyChanged("boolSetup");
+                this.OnPropertyChanged("canAddDS");
             }
         }
 

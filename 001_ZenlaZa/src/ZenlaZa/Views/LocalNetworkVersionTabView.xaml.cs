@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using ZenlaZa.Data;
 using ZenlaZa.Globals;
 
 

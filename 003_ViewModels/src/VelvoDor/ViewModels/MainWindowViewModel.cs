@@ -77,6 +77,7 @@ namespace VelvoDor.ViewModels
             {
                 this.prevVis = Visibility.Hidden;
                 this.nextVis = Visibility.Visible;
+                if (GlobalVars.runas == runasTypes.Modify) { this.nextVis = Visibility.Hidden; this.InstallVis = Visibility.Visible; }
             } else if (PageOrder[curPage].Title == "Update")
             {
                 this.prevVis = Visibility.Hidden;
@@ -649,6 +650,7 @@ namespace VelvoDor.ViewModels
                             var fillSubkey = @"{" + GlobalVars.ProgramGuid + "}";
                             regkey = Hive.OpenSubKey(fillSubkey, true) ?? Hive.CreateSubKey(fillSubkey);
                             var icon = "\"" + curData.strInstallDir.Replace("/", "\\\\") + "VelvoDor.exe\"";
+                            GlobalMethods.copyInstaller(curData.strInstallDir);
                             regkey.SetValue("DisplayName", "OHDOTCEv02_WorkSpaceTools");
                             regkey.SetValue("ApplicationVersion", newestVersion);
                             regkey.SetValue("Publisher", "NorleLor");

@@ -450,6 +450,7 @@ namespace RenbeTix.ViewModels
                                     {
                                         ProcessStartInfo _startinfo = new ProcessStartInfo();
                                         _startinfo.FileName = _flName.ToString();
+                                        _startinfo.UseShellExecute = true;
                                         Process.Start(_startinfo);
                                         AddEntrytoLog(new Logger()
                                         {
@@ -505,6 +506,7 @@ namespace RenbeTix.ViewModels
                 {
                     ProcessStartInfo _startinfo = new ProcessStartInfo();
                     _startinfo.FileName = WorkSpaceSyncDirectory + "SyncLog.txt";
+                    _startinfo.UseShellExecute = true;
                     Process.Start(_startinfo);
                     AddEntrytoLog(new Logger()
                     {
@@ -3730,7 +3732,7 @@ namespace RenbeTix.ViewModels
                                 if (_filefound)
                                 {
                                     string _Downgraded_folder_path = Path.GetTempPath();
-                                    _Downgraded_folder_path += previtem.Value.fileSize;
+                                    _Downgraded_folder_path += previtem.Value.FileName;
 
                                     try
                                     {

@@ -1,0 +1,32 @@
+using System;
+using System.Windows.Input;
+using RenbeTix.ViewModels;
+
+namespace RenbeTix.Commands
+{
+    public class TabSyncCommand : ICommand
+    {
+        private readonly TabViewModel _ViewModel;
+
+        public TabSyncCommand(TabViewModel viewModel)
+        {
+            _ViewModel = viewModel;
+        }
+
+        public event EventHandler CanExecuteChanged
+        {
+            add { CommandManager.RequerySuggested += value; }
+            remove { CommandManager.RequerySuggested -= value; }
+        }
+
+        public bool CanExecute(object parameter)
+        {
+            return _ViewModel.canTabSyncCommand;
+        }
+
+        public void Execute(object parameter)
+        {
+            _ViewModel.TabSyncCommandMethod();
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenbeTix.Interfaces
+{
+    public abstract class Tab : iTab
+    {
+        public string Name { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+namespace RenbeTix.Interfaces
+{
+    /// <summary>
+    /// Define how a tab should be structured
+    /// </summary>
+    public interface iTab
+    {
+
+        /// <summary>
+        /// Defines the name of the tab
+        /// </summary>
+        string Name { get; set; }
+    }
+}

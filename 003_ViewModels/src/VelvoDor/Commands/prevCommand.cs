@@ -1,0 +1,32 @@
+using System;
+using System.Windows.Input;
+using VelvoDor.ViewModels;
+
+namespace VelvoDor.Commands
+{
+    public class prevCommand : ICommand
+    {
+        private readonly MainWindowViewModel viewModel;
+
+        public prevCommand(MainWindowViewModel viewModel)
+        {
+            this.viewModel = viewModel;
+        }
+
+        public event EventHandler CanExecuteChanged
+        {
+            add { CommandManager.RequerySuggested += value; }
+            remove { CommandManager.RequerySuggested -= value; }
+        }
+
+        public bool CanExecute(object parameter)
+        {
+            return viewModel.canprevCommand;
+        }
+
+        public void Execute(object parameter)
+        {
+            viewModel.prevCommandMethod();
+        }
+    }
+}
