@@ -993,7 +993,7 @@ namespace VelvoDor.ViewModels
                 int numofsss = 0;
                 foreach (String subkey in regKeyOH.GetSubKeyNames())
                 {
-                    numofsss = numofsss + 1;
+                    if (subkey != GlobalVars.regKey11Name) numofsss = numofsss + 1;
                 }
                 regKeyOH.Close();
                 if (numofsss > 0)
