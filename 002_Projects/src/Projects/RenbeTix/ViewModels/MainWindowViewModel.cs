@@ -34,6 +34,7 @@ namespace RenbeTix.ViewModels
         private string _ProgressText = "";
         private string _ProgramDataLocation = "";
         private List<Models.Version> _AvailableVersions = new List<Models.Version>();
+        private iTab _SelectedTab;
         #endregion
 
         #region Constructor
@@ -196,6 +197,23 @@ namespace RenbeTix.ViewModels
         public string ProgressText { get { return _ProgressText; } set { _ProgressText = value; OnPropertyChanged("ProgressText"); } }
         public string ProgramDataLocation { get { return _ProgramDataLocation; } set { _ProgramDataLocation = value; OnPropertyChanged("ProgramDataLocation"); } }
         public List<Models.Version> AvailableVersions { get { return _AvailableVersions; } set { _AvailableVersions = value; OnPropertyChanged("AvailableVersions"); } }
+        /// <summary>
+        /// The selected tab, a ProjectWise tab's session is made current when it is selected
+        /// </summary>
+        public iTab SelectedTab
+        {
+            get { return _SelectedTab; }
+            set
+            {
+                _SelectedTab = value;
+                OnPropertyChanged("SelectedTab");
+                TabViewModel tab = value as TabViewModel;
+                if (tab != null && tab.TabType == TabTypes.PWExplorer)
+                {
+                    tab.PWLogin();
+                }
+            }
+        }
         #endregion
 
         /// <summary>
