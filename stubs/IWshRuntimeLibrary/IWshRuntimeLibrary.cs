@@ -12,9 +12,9 @@ namespace IWshRuntimeLibrary
     /// </summary>
     public interface IWshShortcut
     {
-        string Description { get; set; }
-        string WorkingDirectory { get; set; }
-        string TargetPath { get; set; }
+        string Description { set; }
+        string WorkingDirectory { set; }
+        string TargetPath { set; }
         void Save();
     }
 
@@ -40,7 +40,7 @@ namespace IWshRuntimeLibrary
         /// </summary>
         public object CreateShortcut(string pathLink)
         {
-            return new WshShortcut(Com.Invoke(shell, "CreateShortcut", BindingFlags.InvokeMethod, pathLink));
+            return new WshShortcut(Invoke(shell, "CreateShortcut", BindingFlags.InvokeMethod, pathLink));
         }
 
         private class WshShortcut : IWshShortcut
@@ -54,43 +54,37 @@ namespace IWshRuntimeLibrary
 
             public string Description
             {
-                get { return (string)Com.Invoke(shortcut, "Description", BindingFlags.GetProperty); }
-                set { Com.Invoke(shortcut, "Description", BindingFlags.SetProperty, value); }
+                set { Invoke(shortcut, "Description", BindingFlags.SetProperty, value); }
             }
 
             public string WorkingDirectory
             {
-                get { return (string)Com.Invoke(shortcut, "WorkingDirectory", BindingFlags.GetProperty); }
-                set { Com.Invoke(shortcut, "WorkingDirectory", BindingFlags.SetProperty, value); }
+                set { Invoke(shortcut, "WorkingDirectory", BindingFlags.SetProperty, value); }
             }
 
             public string TargetPath
             {
-                get { return (string)Com.Invoke(shortcut, "TargetPath", BindingFlags.GetProperty); }
-                set { Com.Invoke(shortcut, "TargetPath", BindingFlags.SetProperty, value); }
+                set { Invoke(shortcut, "TargetPath", BindingFlags.SetProperty, value); }
             }
 
             public void Save()
             {
-                Com.Invoke(shortcut, "Save", BindingFlags.InvokeMethod);
+                Invoke(shortcut, "Save", BindingFlags.InvokeMethod);
             }
         }
 
-        private static class Com
+        /// <summary>
+        /// Late-bound call on a COM object; an error raised by the COM object is thrown as is.
+        /// </summary>
+        private static object Invoke(object target, string name, BindingFlags kind, params object[] args)
         {
-            /// <summary>
-            /// Late-bound call on a COM object; an error raised by the COM object is thrown as is.
-            /// </summary>
-            public static object Invoke(object target, string name, BindingFlags kind, params object[] args)
+            try
             {
-                try
-                {
-                    return target.GetType().InvokeMember(name, kind, null, target, args);
-                }
-                catch (TargetInvocationException ex) when (ex.InnerException != null)
-                {
-                    throw ex.InnerException;
-                }
+                return target.GetType().InvokeMember(name, kind, null, target, args);
+            }
+            catch (TargetInvocationException ex) when (ex.InnerException != null)
+            {
+                throw ex.InnerException;
             }
         }
     }

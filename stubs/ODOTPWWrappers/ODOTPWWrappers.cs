@@ -8,8 +8,9 @@
 // its files are documents. Folder name paths are relative to the documents root, use '\', are case-insensitive and may
 // end in '\'. Ids are stable for the life of the process. Copied-out and checked-out documents go to
 // %LOCALAPPDATA%\ODOTPWWrappers\WorkingDir\<datasource>\<folder path>\.
-// Login shows no dialog: it opens the named datasource folder, or the first one. The managed-workspace data
-// (configuration blocks, their variables and values, associated objects) and its SQL are kept in memory
+// Login shows no dialog: it opens the named datasource folder, or the first one not yet logged in (the first one when
+// all are). The managed-workspace data (configuration blocks, kept per datasource, their variables and values,
+// associated objects) and its SQL are kept in memory
 // (PWWrappers.Workspace.cs); projects and documents are in PWWrappers.Folders.cs.
 using System;
 using System.Collections;
@@ -94,8 +95,6 @@ namespace ODOTPWWrappers
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
         public struct WorkspaceValueInfo
         {
-            public int operation;
-            public int valueType;
             public int valInt;
             public char valText;
         }
@@ -106,22 +105,13 @@ namespace ODOTPWWrappers
     /// </summary>
     public static class PWHelpers
     {
-        private static readonly List<(int, int, int, int)> references = new List<(int, int, int, int)>();
-
         /// <summary>
-        /// Records that the parent document references the child document (a non-CAD reference).
+        /// A non-CAD reference from the parent document to the child document; a folder-backed datasource keeps no
+        /// references, so this only checks that both documents exist.
         /// </summary>
         public static bool AddnonCADPWDocRef(int parentProjectId, int parentDocumentId, int childProjectId, int childDocumentId, bool flag, int option)
         {
-            if (PWWrappers.DocumentFile(parentProjectId, parentDocumentId) == null || PWWrappers.DocumentFile(childProjectId, childDocumentId) == null)
-            {
-                return false;
-            }
-            if (!references.Contains((parentProjectId, parentDocumentId, childProjectId, childDocumentId)))
-            {
-                references.Add((parentProjectId, parentDocumentId, childProjectId, childDocumentId));
-            }
-            return true;
+            return PWWrappers.DocumentFile(parentProjectId, parentDocumentId) != null && PWWrappers.DocumentFile(childProjectId, childDocumentId) != null;
         }
     }
 
@@ -276,15 +266,15 @@ namespace ODOTPWWrappers
         }
 
         /// <summary>
-        /// Logs in without a dialog: opens the datasource named in dataSource, or the first one when none is named,
-        /// and makes it the active datasource and the current session.
+        /// Logs in without a dialog: opens the datasource named in dataSource or, when none is named, the first one not
+        /// yet logged in (the first one when all are), and makes it the active datasource and the current session.
         /// </summary>
         public static IntPtr aaApi_LoginDlgExt(IntPtr hWnd, StringBuilder title, int flags, StringBuilder dataSource, int dataSourceLength, StringBuilder user, StringBuilder password, StringBuilder schema)
         {
             string name = dataSource == null ? "" : dataSource.ToString().Trim();
             string[] folders = Directory.Exists(Root) ? Directory.GetDirectories(Root) : new string[0];
             Array.Sort(folders, StringComparer.OrdinalIgnoreCase);
-            string folder = name.Length == 0 ? folders.FirstOrDefault() : ChildFolder(Root, name);
+            string folder = name.Length == 0 ? folders.FirstOrDefault(f => !loggedIn.Contains((IntPtr)IdOf(f))) ?? folders.FirstOrDefault() : ChildFolder(Root, name);
             if (folder == null)
             {
                 Fail("Login failed", (name.Length == 0 ? "No datasource folder" : "No datasource folder named " + name) + " in " + Root + " (the folder is set by " + RootVariable + ")");
@@ -335,10 +325,6 @@ namespace ODOTPWWrappers
             if (folder == null)
             {
                 return false;
-            }
-            if (Path.GetFileName(folder).Length >= length)
-            {
-                return Fail("Buffer too small", "The datasource name needs " + (Path.GetFileName(folder).Length + 1) + " characters");
             }
             name.Clear();
             name.Append(Path.GetFileName(folder));

@@ -39,7 +39,6 @@ namespace ODOTPWWrappers
 
         private static readonly Dictionary<int, ProjectInfo> projectInfo = new Dictionary<int, ProjectInfo>();
         private static readonly Dictionary<int, string> checkedOut = new Dictionary<int, string>();
-        private static readonly Dictionary<string, int> applications = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
         private static List<int> projectList = new List<int>();
         private static List<int> documentList = new List<int>();
 
@@ -98,11 +97,6 @@ namespace ODOTPWWrappers
                 projectInfo[projectId] = info;
             }
             return info;
-        }
-
-        private static bool IsPlainName(string name)
-        {
-            return !string.IsNullOrWhiteSpace(name) && name != "." && name != ".." && name.IndexOfAny(Path.GetInvalidFileNameChars()) < 0 && name.IndexOfAny(new[] { '\\', '/' }) < 0;
         }
 
         private static bool PutInBuffer(string value, StringBuilder buffer, int length)
@@ -217,11 +211,6 @@ namespace ODOTPWWrappers
             {
                 return 0;
             }
-            if (index != 0)
-            {
-                Fail("Invalid index", "There is one storage (index 0), not index " + index);
-                return 0;
-            }
             return IdOf(datasource);
         }
 
@@ -234,10 +223,6 @@ namespace ODOTPWWrappers
             if (parent == null)
             {
                 return false;
-            }
-            if (!IsPlainName(name))
-            {
-                return Fail("Invalid folder name", "\"" + name + "\" cannot be a folder name");
             }
             if (ChildFolder(parent, name) != null || File.Exists(Path.Combine(parent, name)))
             {
@@ -258,7 +243,7 @@ namespace ODOTPWWrappers
         }
 
         /// <summary>
-        /// Deletes a folder with all it holds; count is set to the number of sub-folders deleted with it.
+        /// Deletes a folder with all it holds.
         /// </summary>
         public static bool aaApi_DeleteProject(int projectId, int flags, IntPtr callback, IntPtr userData, ref int count)
         {
@@ -267,7 +252,6 @@ namespace ODOTPWWrappers
             {
                 return false;
             }
-            int subFolders = Directory.GetDirectories(folder, "*", SearchOption.AllDirectories).Length;
             try
             {
                 Directory.Delete(folder, true);
@@ -276,7 +260,6 @@ namespace ODOTPWWrappers
             {
                 return Fail("Failed to delete folder", folder + ": " + ex.Message);
             }
-            count = subFolders;
             return true;
         }
 
@@ -491,16 +474,16 @@ namespace ODOTPWWrappers
         }
 
         /// <summary>
-        /// Copies a document to the working folder (or workingDirectory when given) and puts the copy's path in fileName.
+        /// Copies a document to the working folder and puts the copy's path in fileName.
         /// </summary>
-        private static string CopyToWorkingFolder(int projectId, int documentId, string workingDirectory, StringBuilder fileName, int length)
+        private static string CopyToWorkingFolder(int projectId, int documentId, StringBuilder fileName, int length)
         {
             string file = DocumentFile(projectId, documentId);
             if (file == null)
             {
                 return null;
             }
-            string folder = string.IsNullOrEmpty(workingDirectory) ? Path.Combine(new[] { WorkingRoot }.Concat(Segments(Path.GetDirectoryName(file))).ToArray()) : workingDirectory;
+            string folder = Path.Combine(new[] { WorkingRoot }.Concat(Segments(Path.GetDirectoryName(file))).ToArray());
             string local = Path.Combine(folder, Path.GetFileName(file));
             try
             {
@@ -517,12 +500,12 @@ namespace ODOTPWWrappers
 
         public static bool aaApi_CopyOutDocument(int projectId, int documentId, string workingDirectory, StringBuilder fileName, int length)
         {
-            return CopyToWorkingFolder(projectId, documentId, workingDirectory, fileName, length) != null;
+            return CopyToWorkingFolder(projectId, documentId, fileName, length) != null;
         }
 
         public static bool aaApi_CheckOutDocument(int projectId, int documentId, string workingDirectory, StringBuilder fileName, int length)
         {
-            string local = CopyToWorkingFolder(projectId, documentId, workingDirectory, fileName, length);
+            string local = CopyToWorkingFolder(projectId, documentId, fileName, length);
             if (local == null)
             {
                 return false;
@@ -591,23 +574,11 @@ namespace ODOTPWWrappers
         }
 
         /// <summary>
-        /// The application id of a file extension (with or without the '.'), given on first use.
+        /// A folder-backed datasource has no applications: 0 (no application) for every extension.
         /// </summary>
         public static int aaApi_GetFExtensionApplication(StringBuilder extension)
         {
-            string ext = extension == null ? "" : extension.ToString().Trim().TrimStart('.');
-            if (ext.Length == 0)
-            {
-                Fail("Invalid extension", "No file extension given");
-                return 0;
-            }
-            int applicationId;
-            if (!applications.TryGetValue(ext, out applicationId))
-            {
-                applicationId = applications.Count + 1;
-                applications[ext] = applicationId;
-            }
-            return applicationId;
+            return 0;
         }
 
         /// <summary>
@@ -626,10 +597,6 @@ namespace ODOTPWWrappers
                 return Fail("Source file not found", "No file " + sourceFile);
             }
             string documentName = string.IsNullOrEmpty(fileName) ? Path.GetFileName(sourceFile) : fileName;
-            if (!IsPlainName(documentName))
-            {
-                return Fail("Invalid document name", "\"" + documentName + "\" cannot be a file name");
-            }
             if (Directory.GetFiles(folder).Any(f => string.Equals(Path.GetFileName(f), documentName, StringComparison.OrdinalIgnoreCase)) || ChildFolder(folder, documentName) != null)
             {
                 return Fail("Document already exists", NamePath(Path.Combine(folder, documentName), '\\') + " already exists");

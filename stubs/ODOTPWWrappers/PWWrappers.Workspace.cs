@@ -1,6 +1,6 @@
 // Stand-in for the ProjectWise client library ODOTPWWrappers (see ODOTPWWrappers.cs): the managed workspace
-// (configuration blocks, their variables and values, associated objects) and the two SQL forms sent about the
-// variable values, all kept in memory.
+// (configuration blocks, kept with the datasource they were made in, their variables and values, associated objects)
+// and the two SQL forms sent about the variable values, all kept in memory.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -14,6 +14,7 @@ namespace ODOTPWWrappers
     {
         private class ConfBlock
         {
+            public IntPtr Datasource;
             public int Id;
             public string Name;
             public int Level;
@@ -35,7 +36,6 @@ namespace ODOTPWWrappers
         {
             public int Id;
             public int Type;
-            public Guid Guid;
             public int ProjectId;
             public List<int> BlockIds = new List<int>();
         }
@@ -48,9 +48,17 @@ namespace ODOTPWWrappers
         private static readonly Regex sqlSelectValue = new Regex(@"^\s*select\s+(o_valueInt|o_valueText)\s+from\s+workspace_mgt_varvalues\s+where\s+LINKEDID\s*=\s*(\d+)\s*;?\s*$", RegexOptions.IgnoreCase);
         private static readonly Regex sqlUpdateValue = new Regex(@"^\s*update\s+workspace_mgt_varvalues\s+set\s+(?:o_valueInt\s*=\s*(-?\d+)|o_valueText\s*=\s*'((?:[^']|'')*)')\s+where\s+LINKEDID\s*=\s*(\d+)\s*;?\s*$", RegexOptions.IgnoreCase);
 
+        /// <summary>
+        /// The configuration blocks of the active datasource.
+        /// </summary>
+        private static IEnumerable<ConfBlock> ActiveConfBlocks
+        {
+            get { return confBlocks.Where(b => b.Datasource == activeDatasource); }
+        }
+
         private static ConfBlock FindConfBlock(int blockId)
         {
-            ConfBlock block = confBlocks.Find(b => b.Id == blockId);
+            ConfBlock block = ActiveConfBlocks.FirstOrDefault(b => b.Id == blockId);
             if (block == null)
             {
                 Fail("Configuration block not found", "No configuration block with id " + blockId);
@@ -70,7 +78,7 @@ namespace ODOTPWWrappers
 
         public static IntPtr workspace_selectConfBlocksByLevel(PWConstants.eWorkspaceLevelType_t level)
         {
-            return NewBuffer(confBlocks.Where(b => b.Level == (int)level).ToList());
+            return NewBuffer(ActiveConfBlocks.Where(b => b.Level == (int)level).ToList());
         }
 
         public static IntPtr workspace_selectConfBlockVars(int blockId)
@@ -81,16 +89,15 @@ namespace ODOTPWWrappers
         public static IntPtr workspace_selectConfBlocksByAssocObject(int assocObjectId)
         {
             AssocObject assocObject = FindAssocObject(assocObjectId);
-            return assocObject == null ? IntPtr.Zero : NewBuffer(confBlocks.Where(b => assocObject.BlockIds.Contains(b.Id)).ToList());
+            return assocObject == null ? IntPtr.Zero : NewBuffer(ActiveConfBlocks.Where(b => assocObject.BlockIds.Contains(b.Id)).ToList());
         }
 
         /// <summary>
-        /// The associated objects of this type for the project (and guid, unless it is empty).
+        /// The associated objects of this type for the project.
         /// </summary>
         public static IntPtr workspace_selectDmsAssocObjectByID(PWConstants.eWorkspaceAssocObjectType_t type, ref Guid guid, int projectId)
         {
-            Guid wanted = guid;
-            return NewBuffer(assocObjects.Where(o => o.Type == (int)type && o.ProjectId == projectId && (wanted == Guid.Empty || o.Guid == wanted)).ToList());
+            return NewBuffer(assocObjects.Where(o => o.Type == (int)type && o.ProjectId == projectId).ToList());
         }
 
         public static int workspace_getItemCountInDataBuffer(IntPtr buffer)
@@ -176,11 +183,11 @@ namespace ODOTPWWrappers
             {
                 return Fail("Invalid name", "A configuration block needs a name");
             }
-            if (confBlocks.Any(b => b.Level == (int)level && string.Equals(b.Name, name, StringComparison.OrdinalIgnoreCase)))
+            if (ActiveConfBlocks.Any(b => b.Level == (int)level && string.Equals(b.Name, name, StringComparison.OrdinalIgnoreCase)))
             {
                 return Fail("Configuration block already exists", "A " + level + " configuration block named " + name + " already exists");
             }
-            ConfBlock block = new ConfBlock { Id = NextId(), Name = name, Level = (int)level };
+            ConfBlock block = new ConfBlock { Datasource = activeDatasource, Id = NextId(), Name = name, Level = (int)level };
             confBlocks.Add(block);
             blockId = block.Id;
             return true;
@@ -200,7 +207,7 @@ namespace ODOTPWWrappers
             {
                 return true;
             }
-            if (confBlocks.Any(b => b != block && b.Level == block.Level && string.Equals(b.Name, name, StringComparison.OrdinalIgnoreCase)))
+            if (ActiveConfBlocks.Any(b => b != block && b.Level == block.Level && string.Equals(b.Name, name, StringComparison.OrdinalIgnoreCase)))
             {
                 return Fail("Configuration block already exists", "Another configuration block at that level is named " + name);
             }
@@ -219,15 +226,8 @@ namespace ODOTPWWrappers
             int needed = Math.Max(Marshal.SizeOf<PWConstants.WorkspaceValueInfo>(), textOffset + (value.Length + 1) * 2);
             int number;
             int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out number);
-            try
-            {
-                valueInfo = valueInfo == IntPtr.Zero ? Marshal.AllocHGlobal(needed) : Marshal.ReAllocHGlobal(valueInfo, (IntPtr)needed);
-            }
-            catch (Exception ex)
-            {
-                return Fail("Out of memory", ex.Message);
-            }
-            PWConstants.WorkspaceValueInfo info = new PWConstants.WorkspaceValueInfo { operation = (int)operation, valueType = (int)valueType, valInt = number };
+            valueInfo = valueInfo == IntPtr.Zero ? Marshal.AllocHGlobal(needed) : Marshal.ReAllocHGlobal(valueInfo, (IntPtr)needed);
+            PWConstants.WorkspaceValueInfo info = new PWConstants.WorkspaceValueInfo { valInt = number };
             Marshal.StructureToPtr(info, valueInfo, false);
             char[] text = (value + "\0").ToCharArray();
             Marshal.Copy(text, 0, valueInfo + textOffset, text.Length);
@@ -287,11 +287,7 @@ namespace ODOTPWWrappers
             {
                 return Fail("Associated object already exists", "Folder " + projectId + " already has a " + type + " associated object");
             }
-            if (guid == Guid.Empty)
-            {
-                guid = Guid.NewGuid();
-            }
-            AssocObject assocObject = new AssocObject { Id = NextId(), Type = (int)type, Guid = guid, ProjectId = projectId };
+            AssocObject assocObject = new AssocObject { Id = NextId(), Type = (int)type, ProjectId = projectId };
             assocObjects.Add(assocObject);
             assocObjectId = assocObject.Id;
             return true;
