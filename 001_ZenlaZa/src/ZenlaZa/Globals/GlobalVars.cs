@@ -21,8 +21,11 @@ namespace ZenlaZa.Globals
         /// </summary>
         public static bool isPWInitialized;
 
-        public static string FTPWebPrefix = "HTTPS://";
-        public static string FTPDomain = "ftp.cadd-sync.example";
+        /// <summary>
+        /// The server, unless the environment variables of the same names point elsewhere (the stand-in in stubs/StandardsServer)
+        /// </summary>
+        public static string FTPWebPrefix = System.Environment.GetEnvironmentVariable("FTPWebPrefix") ?? "HTTPS://";
+        public static string FTPDomain = System.Environment.GetEnvironmentVariable("FTPDomain") ?? "ftp.cadd-sync.example";
         public static string FTPWorkSpaceLoc = "/pub/CADD/CADDSync/OHDOTCEv02/";
 
     }

@@ -14,8 +14,11 @@ namespace RenbeTix.Globals
         /// </summary>
         public static bool useHTTPS = true;
 
-        public static string FTPWebPrefix = "HTTPS://";
-        public static string FTPDomain = "ftp.cadd-sync.example";
+        /// <summary>
+        /// The server, unless the environment variables of the same names point elsewhere (the stand-in in stubs/StandardsServer)
+        /// </summary>
+        public static string FTPWebPrefix = System.Environment.GetEnvironmentVariable("FTPWebPrefix") ?? "HTTPS://";
+        public static string FTPDomain = System.Environment.GetEnvironmentVariable("FTPDomain") ?? "ftp.cadd-sync.example";
         public static string FTPWorkSpaceLoc = "/pub/CADD/CADDSync/OHDOTCEv02/";
 
         /// <summary>
