@@ -57,27 +57,19 @@ namespace StandardsServer
         {
             string[] segments = context.Request.RawUrl.Split('?')[0].Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries).Select(Uri.UnescapeDataString).ToArray();
             string path = Path.GetFullPath(Path.Combine(new[] { root }.Concat(segments).ToArray()));
+            bool inRoot = path == root || path.StartsWith(root + Path.DirectorySeparatorChar);
             byte[] body;
-            if (path != root && !path.StartsWith(root + Path.DirectorySeparatorChar))
-            {
-                body = null;
-            }
-            else if (File.Exists(path))
+            if (inRoot && File.Exists(path))
             {
                 body = File.ReadAllBytes(path);
                 context.Response.ContentType = "application/octet-stream";
             }
-            else if (Directory.Exists(path))
+            else if (inRoot && Directory.Exists(path))
             {
                 body = Encoding.UTF8.GetBytes(Listing(path, segments));
                 context.Response.ContentType = "text/html; charset=utf-8";
             }
             else
-            {
-                body = null;
-            }
-
-            if (body == null)
             {
                 context.Response.StatusCode = 404;
                 body = Encoding.UTF8.GetBytes("404 - File or directory not found.");
