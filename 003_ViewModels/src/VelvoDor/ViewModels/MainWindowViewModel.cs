@@ -1003,7 +1003,7 @@ namespace VelvoDor.ViewModels
                         String[] files = System.IO.Directory.GetFiles(GlobalVars.strStartMenu);
                         foreach (String path in files)
                         {
-                            if (path.ToUpper().Contains("OHDOTCEv02".ToUpper()))
+                            if (path.ToUpper().Contains("OHDOTCEv02".ToUpper()) || System.IO.Path.GetFileName(path) == "RenbeTix.lnk" || System.IO.Path.GetFileName(path) == "ZenlaZa.lnk")
                             {
                                 try
                                 {
