@@ -349,12 +349,13 @@ namespace VelvoDor.ViewModels
         public void UpdateCommandMethod()
         {
             Mouse.OverrideCursor = Cursors.Wait;
-            Updateto11();
+            bool cr = Updateto11();
             taskData newData = getDeepDataCopy();
-            Boolean haveerror = false;
+            Boolean haveerror = !cr;
             bool cr1 = installFiles(newData);
             if (!cr1) { haveerror = true; }
             bool cr2 = addInstallKeys(newData);
+            if (!cr2) { haveerror = true; }
             saveLog();
             if (this.curPage + 1 <= this.PageOrder.Count() - 1)
             {
@@ -518,6 +519,7 @@ namespace VelvoDor.ViewModels
             GlobalMethods.AddAccess(GlobalVars.strProgramData);
 
             string[] resources = Assembly.GetExecutingAssembly().GetManifestResourceNames();
+            Boolean allDone = true;
             foreach(String resource in resources)
             {
                 Boolean boolDone = false;
@@ -535,19 +537,20 @@ namespace VelvoDor.ViewModels
                     boolDone = GlobalMethods.extractFile(curData.strInstallDir + curFilepath, resource);
                     if (resource.ToUpper().Contains("InstallFiles.Bentley Communities - NORVERIO.url".ToUpper()))
                     {
-                        boolDone = GlobalMethods.extractFile(GlobalVars.strStartMenu + curFilepath, resource);
+                        boolDone = GlobalMethods.extractFile(GlobalVars.strStartMenu + curFilepath, resource) && boolDone;
                     } else if (resource.ToUpper().Contains("InstallFiles.CADD Services - Main.url".ToUpper()))
                     {
-                        boolDone = GlobalMethods.extractFile(GlobalVars.strStartMenu + curFilepath, resource);
+                        boolDone = GlobalMethods.extractFile(GlobalVars.strStartMenu + curFilepath, resource) && boolDone;
                     }
                     else if (resource.ToUpper().Contains("InstallFiles.CADD Services - Request for Support.url".ToUpper()))
                     {
-                        boolDone = GlobalMethods.extractFile(GlobalVars.strStartMenu + curFilepath, resource);
+                        boolDone = GlobalMethods.extractFile(GlobalVars.strStartMenu + curFilepath, resource) && boolDone;
                     }
                     else if (resource.ToUpper().Contains("InstallFiles.CADD Services - YouTube Channel".ToUpper()))
                     {
-                        boolDone = GlobalMethods.extractFile(GlobalVars.strStartMenu + curFilepath, resource);
+                        boolDone = GlobalMethods.extractFile(GlobalVars.strStartMenu + curFilepath, resource) && boolDone;
                     }
+                    if (!boolDone) { allDone = false; }
                 }
             }
             try
@@ -613,7 +616,7 @@ namespace VelvoDor.ViewModels
             {
                 GlobalVars.Log.Add(new Logger { Type = LogTypes.Error, BrushColor = Brushes.Red, message = "Failed to add shortcut for WorkSpaceSetupTool to Start Menu\n    " + e.Message.ToString() });
             }
-            return true;
+            return allDone;
         }
 
         public static bool setupGA(taskData curData)
@@ -625,8 +628,8 @@ namespace VelvoDor.ViewModels
         {
             try
             {
-                RegistryKey localKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
-                RegistryKey regKeyAUOut = localKey.CreateSubKey(GlobalVars.regkeyLoc2);
+                using RegistryKey localKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
+                using RegistryKey regKeyAUOut = localKey.CreateSubKey(GlobalVars.regkeyLoc2);
                 regKeyAUOut.SetValue("installDir", curData.strInstallDir);
                 regKeyAUOut.SetValue("WorkSpacesSyncDataLocations", GlobalVars.strProgramData + "WorkSpacesSyncDataLocations.txt");
                 regKeyAUOut.Close();
@@ -1023,6 +1026,8 @@ namespace VelvoDor.ViewModels
                 {
                     try
                     {
+                        localKey.DeleteSubKeyTree(@"SOFTWARE\NorleLor\CADD\Connect");
+                        localKey.DeleteSubKey(@"SOFTWARE\NorleLor\CADD");
                         localKey.DeleteSubKey(@"SOFTWARE\NorleLor");
                     }
                     catch { }
@@ -1060,7 +1065,7 @@ namespace VelvoDor.ViewModels
             try
             {
                 RegistryKey localKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
-                localKey.DeleteSubKey(GlobalVars.regkeyLoc2);
+                localKey.DeleteSubKey(GlobalVars.regkeyLoc2, false);
                 localKey.Close();
                 GlobalVars.Log.Add(new Logger { Type = LogTypes.Message, BrushColor = Brushes.White, message = "Removed Registry keys and values for product" });
             }
