@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using Xunit;
 using ZenlaZa.Globals;
+using ZenlaZa.Models;
 
 namespace SuiteTests
 {
@@ -44,6 +45,17 @@ namespace SuiteTests
                 CultureInfo.CurrentCulture = oldCulture;
                 Directory.Delete(tempDir, true);
             }
+        }
+
+        /// <summary>
+        /// A ProjectWise workspace folder whose "Don't configure" box is disabled (non-admin mode) has to be configured
+        /// </summary>
+        [Fact]
+        public void PWWorkSpaceDir_WithDontConfigureDisabled_IsConfigured()
+        {
+            PWWorkSpaceDir dir = new PWWorkSpaceDir() { boolDontConfigure = true };
+            dir.boolEnableDontConfigure = false;
+            Assert.False(dir.boolDontConfigure);
         }
     }
 }

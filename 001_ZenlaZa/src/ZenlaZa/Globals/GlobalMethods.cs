@@ -35,7 +35,7 @@ namespace ZenlaZa.Globals
                 }
                 catch (Exception ex) 
                 {
-                    ex = ex;
+                    GlobalVars.Log.Add(new Logger { Type = LogTypes.Error, BrushColor = System.Windows.Media.Brushes.Red, message = "Failed to initialize ProjectWise" + "\n    " + ex.Message.ToString() });
                 }
             }
 
@@ -184,7 +184,7 @@ namespace ZenlaZa.Globals
                 StringBuilder pathOut = new StringBuilder(1024);
                 bool isPath = PWWrappers.aaApi_GetProjectNamePath2(selectedProjectID, false, pathDelimiter, pathOut, 1024);
                 string folderPath = pathOut.ToString()+"\\";
-                if (folderPath != null)
+                if (isPath)
                 {
                     //path returned, return
                     return folderPath;
@@ -258,6 +258,7 @@ namespace ZenlaZa.Globals
                     {
                         //folder is missing, make new
                         string subFold = Path.GetFileName(PWPath);
+                        parentProjectID = PWWrappers.aaApi_GetProjectIdByNamePath(Path.GetDirectoryName(PWPath));
                         int PWWorkSpaceProfileId = PWWrappers.aaApi_GetWorkspaceProfileId(parentProjectID);
                         int userID = PWWrappers.aaApi_GetCurrentUserId();
                         int storageOptions = PWWrappers.aaApi_SelectStoragesForProject(parentProjectID);
@@ -299,7 +300,7 @@ namespace ZenlaZa.Globals
             {
                 List<string> theFolders = new List<string>();
 
-                WebClient client = new WebClient();
+                using WebClient client = new WebClient();
                 string result = client.DownloadString(url);
                 client.Dispose();
                 string[] lines = result.Split(new[] { "<br>", "\r\n", "\r", "\n" }, StringSplitOptions.None);
@@ -449,7 +450,10 @@ namespace ZenlaZa.Globals
                                 if (includeSubDIRs == true)
                                 {
                                     List<string> subFolders = GlobalMethods.getHtmlFolders(GlobalVars.FTPWebPrefix + GlobalVars.FTPDomain + URLFilePath, includeSubDIRs);
-                                    theFolders.AddRange(subFolders);
+                                    if (subFolders != null)
+                                    {
+                                        theFolders.AddRange(subFolders);
+                                    }
                                 }
                             }
                             else

@@ -97,6 +97,7 @@ namespace ZenlaZa.Models
             {
                 _strPWDSName = value;
                 OnPropertyChanged("strPWDSName");
+                OnPropertyChanged("strPWDSLabel");
             }
 
         }

@@ -144,7 +144,7 @@ namespace ZenlaZa.Models
                 {
                     //if we are removing the ability to manually set the item, reset the checkbox
                     //ie we are switching to/from admin mode, which means we need configure
-                    boolDontConfigure = true;
+                    boolDontConfigure = false;
                 }
 
                 _boolEnableDontConfigure = value;

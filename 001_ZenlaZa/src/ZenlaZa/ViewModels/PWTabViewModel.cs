@@ -179,6 +179,7 @@ namespace ZenlaZa.ViewModels
                 }
                 else
                 {
+                    ODOTPWWrappers.PWWrappers.aaApi_LogoutByHandle(workspace.DSHandle);
                     MessageBox.Show("Failed to get Datasource Name, Process Aborted!");
                 }
             }

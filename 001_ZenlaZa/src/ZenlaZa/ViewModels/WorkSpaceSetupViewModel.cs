@@ -146,6 +146,10 @@ namespace ZenlaZa.ViewModels
                     if (e.NewItems[0] is PWWorkSpace)
                     {
                         ((e.NewItems[0] as PWWorkSpace).WorkSpaceDirs).CollectionChanged += _SubSubTabs_Collectionchanged;
+                        foreach (INotifyPropertyChanged NPC in (e.NewItems[0] as PWWorkSpace).WorkSpaceDirs)
+                        {
+                            NPC.PropertyChanged += _subpropertyChangedEventHandler;
+                        }
                     }
 
                     OnPropertyChanged("canNext");
@@ -258,7 +262,7 @@ namespace ZenlaZa.ViewModels
             // find workspaces installed
             try
             {
-                Microsoft.Win32.RegistryKey keyLoc = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry64).OpenSubKey(@"SOFTWARE\Bentley\Installed_Products\{D11A86DD-FF26-4139-9C79-C1ABB4C8B5BF}");
+                using Microsoft.Win32.RegistryKey keyLoc = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry64).OpenSubKey(@"SOFTWARE\Bentley\Installed_Products\{D11A86DD-FF26-4139-9C79-C1ABB4C8B5BF}");
                 ORDXXConfigLoc = (string)keyLoc.GetValue("ConfigurationPath", "");
                 ORDXXVersion = (string)keyLoc.GetValue("Version", "");
                 ORDXXCurCustomConfig = getCurCustomConfig(ORDXXConfigLoc);
@@ -270,7 +274,7 @@ namespace ZenlaZa.ViewModels
 
             try
             {
-                Microsoft.Win32.RegistryKey keyLoc = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry64).OpenSubKey(@"SOFTWARE\Bentley\Installed_Products\{359F376F-B120-3DD3-BC30-56D5687B766D}");
+                using Microsoft.Win32.RegistryKey keyLoc = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry64).OpenSubKey(@"SOFTWARE\Bentley\Installed_Products\{359F376F-B120-3DD3-BC30-56D5687B766D}");
                 ORD10_10ConfigLoc = (string)keyLoc.GetValue("ConfigurationPath", "");
                 ORD10_10Version = (string)keyLoc.GetValue("Version", "");
                 ORD10_10CurCustomConfig = getCurCustomConfig(ORD10_10ConfigLoc);
@@ -283,7 +287,7 @@ namespace ZenlaZa.ViewModels
 
             try
             {
-                Microsoft.Win32.RegistryKey keyLoc = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry64).OpenSubKey(@"SOFTWARE\Bentley\Installed_Products\{81969A98-EDF7-4B21-9D23-7A15482E543F}");
+                using Microsoft.Win32.RegistryKey keyLoc = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry64).OpenSubKey(@"SOFTWARE\Bentley\Installed_Products\{81969A98-EDF7-4B21-9D23-7A15482E543F}");
                 OBMXXConfigLoc = (string)keyLoc.GetValue("ConfigurationPath", "");
                 OBMXXVersion = (string)keyLoc.GetValue("Version", "");
                 OBMXXCurCustomConfig = getCurCustomConfig(OBMXXConfigLoc);
@@ -296,7 +300,7 @@ namespace ZenlaZa.ViewModels
 
             try
             {
-                Microsoft.Win32.RegistryKey keyLoc = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry64).OpenSubKey(@"SOFTWARE\Bentley\Installed_Products\{3D9B83E7-6ECC-3BC9-97D1-BD05E47CC9DE}");
+                using Microsoft.Win32.RegistryKey keyLoc = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry64).OpenSubKey(@"SOFTWARE\Bentley\Installed_Products\{3D9B83E7-6ECC-3BC9-97D1-BD05E47CC9DE}");
                 OBM10_10ConfigLoc = (string)keyLoc.GetValue("ConfigurationPath", "");
                 OBM10_10Version = (string)keyLoc.GetValue("Version", "");
                 OBM10_10CurCustomConfig = getCurCustomConfig(OBM10_10ConfigLoc);
@@ -308,7 +312,7 @@ namespace ZenlaZa.ViewModels
 
             try
             {
-                Microsoft.Win32.RegistryKey keyLoc = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry64).OpenSubKey(@"SOFTWARE\Bentley\Installed_Products\{39949BF5-7E21-4A7B-A640-6E7199B7D588}");
+                using Microsoft.Win32.RegistryKey keyLoc = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry64).OpenSubKey(@"SOFTWARE\Bentley\Installed_Products\{39949BF5-7E21-4A7B-A640-6E7199B7D588}");
                 MSCEConfigLoc = (string)keyLoc.GetValue("ConfigurationPath", "");
                 MSCEVersion = (string)keyLoc.GetValue("Version", "");
                 MSCECurCustomConfig = getCurCustomConfig(MSCEConfigLoc);
@@ -372,7 +376,7 @@ namespace ZenlaZa.ViewModels
             try
             {
 
-                Microsoft.Win32.RegistryKey key = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry32).OpenSubKey(@"SOFTWARE\NorleLor\CADD\CONNECT\OHDOTCEv02_WorkSpaceTools");
+                using Microsoft.Win32.RegistryKey key = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry32).OpenSubKey(@"SOFTWARE\NorleLor\CADD\CONNECT\OHDOTCEv02_WorkSpaceTools");
 
                 string syncFilelocation = (string)key.GetValue("WorkSpacesSyncDataLocations", ""); //this is the custommanifestdir!
                 syncFilelocation = syncFilelocation.Replace('/', '\\');
@@ -388,276 +392,286 @@ namespace ZenlaZa.ViewModels
 
                     foreach (string line in syncFileLines)
                     {
-                        string newLine = line.Trim().Replace('/', '\\');
-
-                        if (newLine.EndsWith(@"\"))
+                        try
                         {
+                            string newLine = line.Trim().Replace('/', '\\');
 
-                        }
-                        else
-                        {
-                            newLine = newLine + @"\";
-                        }
-
-                        if (newLine.ToUpper().StartsWith(@"PW:\\"))
-                        {
-                            // its a pw workspace
-                            // handling: first get which datasource it is, and if still not logged in, show login to datasource and use that, then get project by path and import files!
-                            PWWorkSpaceDir newDir = new PWWorkSpaceDir()
+                            if (newLine.EndsWith(@"\"))
                             {
-                                boolSetup = true,
-                                DSHandle = 0,
-                                oldstrPWWorkspaceDesc = "",
-                                strPWWorkspaceDesc = "",
-                                strPWWorkSpaceDir = ""
-                            };
-                            newDir.boolDontConfigure = true;
 
-                            // first get the DS Name
-                            string dataSourceName = newLine.Remove(0, 5); //remove pw:\
-                            dataSourceName = dataSourceName.Substring(0, dataSourceName.IndexOf(@"\"));
-
-                            // start with finding the DSHandle, and if not found, show login and select DS or Login and select specified DS
-
-                            PWWorkSpace foundWorkSpace = null;
-                            bool isNewWorkSpace = true;
-                            // if one exists, use that one, otherwise, create new
-                            foreach (PWWorkSpace pws in (Tabs[1] as PWTabViewModel).PWWorkSpaces)
-                            {
-                                if (pws.strPWDSName.ToUpper() == dataSourceName.ToUpper())
-                                {
-                                    foundWorkSpace = pws;
-                                    isNewWorkSpace = false;
-                                    break;
-                                }
-                            }
-
-                            if (foundWorkSpace != null)
-                            {
-                                //we already exist! and alrady loaded, so set this to the same DS
-                                newDir.DSHandle = foundWorkSpace.DSHandle;
-                                //still need its admin or not status! if it is non admin, disable the dontconfigure value, else, enable it
-                                if (foundWorkSpace.asNonAdmin)
-                                {
-                                    newDir.boolEnableDontConfigure = false;
-                                }
-                                else
-                                {
-                                    newDir.boolEnableDontConfigure = true;
-                                }
                             }
                             else
                             {
-                                //else we need to create a new entire thing
-                                // first we need to login to that DS,so get the dshandle from there on after
-                                bool loggedIn = false;
-                                bool getAdmin = false;
+                                newLine = newLine + @"\";
+                            }
 
-                                loggedIn = GlobalMethods.logintoPWDS(IntPtr.Zero, dataSourceName, out getAdmin);
-                                if (loggedIn)
+                            if (newLine.ToUpper().StartsWith(@"PW:\\"))
+                            {
+                                // its a pw workspace
+                                // handling: first get which datasource it is, and if still not logged in, show login to datasource and use that, then get project by path and import files!
+                                PWWorkSpaceDir newDir = new PWWorkSpaceDir()
                                 {
-                                    foundWorkSpace = new PWWorkSpace(getAdmin);
-                                    foundWorkSpace.DSHandle = ODOTPWWrappers.PWWrappers.aaApi_GetActiveDatasource();
-                                    newDir.DSHandle = foundWorkSpace.DSHandle;
-                                    newDir.boolEnableDontConfigure = !getAdmin;
+                                    boolSetup = true,
+                                    DSHandle = 0,
+                                    oldstrPWWorkspaceDesc = "",
+                                    strPWWorkspaceDesc = "",
+                                    strPWWorkSpaceDir = ""
+                                };
+                                newDir.boolDontConfigure = true;
 
-                                    StringBuilder sbName = new StringBuilder(1024);
-                                    int size = 1024;
-                                    if (ODOTPWWrappers.PWWrappers.aaApi_GetActiveDatasourceName(sbName, size))
+                                // first get the DS Name
+                                string dataSourceName = newLine.Remove(0, 5); //remove pw:\
+                                dataSourceName = dataSourceName.Substring(0, dataSourceName.IndexOf(@"\"));
+
+                                // start with finding the DSHandle, and if not found, show login and select DS or Login and select specified DS
+
+                                PWWorkSpace foundWorkSpace = null;
+                                bool isNewWorkSpace = true;
+                                // if one exists, use that one, otherwise, create new
+                                foreach (PWWorkSpace pws in (Tabs[1] as PWTabViewModel).PWWorkSpaces)
+                                {
+                                    if (pws.strPWDSName.ToUpper() == dataSourceName.ToUpper())
                                     {
-                                        foundWorkSpace.strPWDSName = sbName.ToString();
-                                        IntPtr dataBuffer = IntPtr.Zero;
-                                        dataBuffer = ODOTPWWrappers.PWWrappers.aaApi_SelectDataSourceDataBufferByHandle(foundWorkSpace.DSHandle);
-                                        string dsDisplayName = ODOTPWWrappers.PWWrappers.aaApi_DmsDataBufferGetStringProperty(dataBuffer, 3, 0);
-                                        foundWorkSpace.strPWDSDisplayName = dsDisplayName;
-                                        ODOTPWWrappers.PWWrappers.aaApi_DmsDataBufferFree(dataBuffer);
+                                        foundWorkSpace = pws;
+                                        isNewWorkSpace = false;
+                                        break;
+                                    }
+                                }
+
+                                if (foundWorkSpace != null)
+                                {
+                                    //we already exist! and alrady loaded, so set this to the same DS
+                                    newDir.DSHandle = foundWorkSpace.DSHandle;
+                                    //still need its admin or not status! if it is non admin, disable the dontconfigure value, else, enable it
+                                    if (foundWorkSpace.asNonAdmin)
+                                    {
+                                        newDir.boolEnableDontConfigure = false;
                                     }
                                     else
                                     {
-                                        // the user stays logged in
+                                        newDir.boolEnableDontConfigure = true;
                                     }
                                 }
                                 else
                                 {
-                                    // no dataSource logged in, skip this one!
-                                    continue;
-                                }
+                                    //else we need to create a new entire thing
+                                    // first we need to login to that DS,so get the dshandle from there on after
+                                    bool loggedIn = false;
+                                    bool getAdmin = false;
 
-                            }
-                            // however, now import the project -Sync folder and set it up for the new dir
-
-                            // so get the projhandle by new name and set the workspace path
-                            IntPtr selectedProject = ODOTPWWrappers.PWWrappers.aaApi_ActivateDatasourceByHandle(foundWorkSpace.DSHandle);
-                            string wsPath = newLine.ToUpper().Replace(@"PW:\\" + dataSourceName.ToUpper() + @"\DOCUMENTS\", "");
-
-                            int projectID = ODOTPWWrappers.PWWrappers.aaApi_GetProjectIdByNamePath(wsPath);
-
-                            if (projectID > 0)
-                            {
-                                // get the projectNamePath fur the setting
-                                int parentProjectId = ODOTPWWrappers.PWWrappers.aaApi_GetProjectIdByNamePath(Path.GetDirectoryName(wsPath.TrimEnd('\\')));
-                                if (parentProjectId > 0)
-                                {
-                                    char sepChar = '\\';
-
-                                    StringBuilder sbProjPath = new StringBuilder(1024);
-                                    if (ODOTPWWrappers.PWWrappers.aaApi_GetProjectNamePath2(parentProjectId, false, sepChar, sbProjPath, 1024))
+                                    loggedIn = GlobalMethods.logintoPWDS(IntPtr.Zero, dataSourceName, out getAdmin);
+                                    if (loggedIn)
                                     {
-                                        newDir.strPWWorkSpaceDir = sbProjPath.ToString() + @"\";
-                                    }
-                                }
+                                        foundWorkSpace = new PWWorkSpace(getAdmin);
+                                        foundWorkSpace.DSHandle = ODOTPWWrappers.PWWrappers.aaApi_GetActiveDatasource();
+                                        newDir.DSHandle = foundWorkSpace.DSHandle;
+                                        newDir.boolEnableDontConfigure = !getAdmin;
 
-                                // select the project as the active filter
-                                if (ODOTPWWrappers.PWWrappers.aaApi_SelectProject(projectID) <= 0)
-                                {
-                                    //error, failed to select project
-                                    System.Windows.Forms.MessageBox.Show("Workspace omitted from dialog! " + newDir.strPWWorkSpaceDir + ", Failed to select Sync folder, \n" + ODOTPWWrappers.PWWrappers.aaApi_GetLastErrorDetail());
-
-                                }
-                                else
-                                {
-                                    // selected, time to select the docs
-
-                                    int docCount = ODOTPWWrappers.PWWrappers.aaApi_SelectDocumentsByProjectId(projectID);
-                                    bool settingsFound = false;
-
-                                    if (docCount > 0)
-                                    {
-                                        for (int i = 0; i <= docCount - 1; i++)
+                                        StringBuilder sbName = new StringBuilder(1024);
+                                        int size = 1024;
+                                        if (ODOTPWWrappers.PWWrappers.aaApi_GetActiveDatasourceName(sbName, size))
                                         {
-                                            // get the docstring of each and if setupinfo.xml, we copycout, read that and enter our  dirs, add to workspace, done. can move one if you will
+                                            foundWorkSpace.strPWDSName = sbName.ToString();
+                                            IntPtr dataBuffer = IntPtr.Zero;
+                                            dataBuffer = ODOTPWWrappers.PWWrappers.aaApi_SelectDataSourceDataBufferByHandle(foundWorkSpace.DSHandle);
+                                            string dsDisplayName = ODOTPWWrappers.PWWrappers.aaApi_DmsDataBufferGetStringProperty(dataBuffer, 3, 0);
+                                            foundWorkSpace.strPWDSDisplayName = dsDisplayName;
+                                            ODOTPWWrappers.PWWrappers.aaApi_DmsDataBufferFree(dataBuffer);
+                                        }
+                                        else
+                                        {
+                                            // the user stays logged in
+                                        }
+                                    }
+                                    else
+                                    {
+                                        // no dataSource logged in, skip this one!
+                                        continue;
+                                    }
 
-                                            string filename = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentStringProperty(DocPropertyFileName, i);
+                                }
+                                // however, now import the project -Sync folder and set it up for the new dir
 
-                                            if (filename.ToUpper() == @"SetUpInfo.xml".ToUpper())
-                                            {
-                                                //import the file into memory
-                                                settingsFound = true;
-                                                int docID = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentNumericProperty(DocPropertyId, i);
+                                // so get the projhandle by new name and set the workspace path
+                                IntPtr selectedProject = ODOTPWWrappers.PWWrappers.aaApi_ActivateDatasourceByHandle(foundWorkSpace.DSHandle);
+                                string wsPath = newLine.ToUpper().Replace(@"PW:\\" + dataSourceName.ToUpper() + @"\DOCUMENTS\", "");
 
-                                                StringBuilder sbTempFile = new StringBuilder(1024);
-                                                bool loaded = ODOTPWWrappers.PWWrappers.aaApi_CopyOutDocument(projectID, docID, null, sbTempFile, 1024);
+                                int projectID = ODOTPWWrappers.PWWrappers.aaApi_GetProjectIdByNamePath(wsPath);
 
-                                                if (File.Exists(sbTempFile.ToString()))
-                                                {
-                                                    using (System.Xml.XmlReader reader = System.Xml.XmlReader.Create(sbTempFile.ToString()))
-                                                    {
-                                                        reader.ReadToFollowing("OHDOTCEv02WorkSpaceInfo"); //to actually get inside the contents of the PWinfo element (else we dont get a line!)
-                                                        //first get the attributes from this specific element by name, as we already know the names!
-                                                        reader.MoveToFirstAttribute();
-                                                        do
-                                                        {
-                                                            string at_name = reader.LocalName;
-                                                            string at_val = reader.Value;
+                                if (projectID > 0)
+                                {
+                                    // get the projectNamePath fur the setting
+                                    int parentProjectId = ODOTPWWrappers.PWWrappers.aaApi_GetProjectIdByNamePath(Path.GetDirectoryName(wsPath.TrimEnd('\\')));
+                                    if (parentProjectId > 0)
+                                    {
+                                        char sepChar = '\\';
 
-                                                            if (at_name.ToUpper() == "Description".ToUpper())
-                                                            {
-                                                                newDir.oldstrPWWorkspaceDesc = at_val;
-                                                                newDir.strPWWorkspaceDesc = at_val;
-                                                            }
-                                                            else if (at_name.ToUpper() == "WorkSpaceName".ToUpper())
-                                                            {
-                                                                newDir.oldstrPWWorkSpaceName = at_val;
-                                                            }
-                                                        } while (reader.MoveToNextAttribute());
-
-                                                        // add this new dir to the workspace for this DS
-                                                        foundWorkSpace.WorkSpaceDirs.Add(newDir);
-
-                                                        // make the tab indicate something is valid (boolsetup flag is what we use to verify all is wel)
-                                                        (Tabs[1] as PWTabViewModel).boolSetup = true;
-
-                                                        // if the workspace was newly created, also add that one to the pwtab! (logic is in the bool set earlier)
-                                                        if (isNewWorkSpace)
-                                                        {
-                                                            (Tabs[1] as PWTabViewModel).PWWorkSpaces.Add(foundWorkSpace);
-                                                        }
-
-                                                    }
-                                                }
-                                                else
-                                                {
-                                                    // error, failed to copy out 
-                                                }
-
-
-                                                break;
-                                                // once found, dont search anymore
-                                            }
+                                        StringBuilder sbProjPath = new StringBuilder(1024);
+                                        if (ODOTPWWrappers.PWWrappers.aaApi_GetProjectNamePath2(parentProjectId, false, sepChar, sbProjPath, 1024))
+                                        {
+                                            newDir.strPWWorkSpaceDir = sbProjPath.ToString() + @"\";
                                         }
                                     }
 
-                                    if (!settingsFound)
+                                    // select the project as the active filter
+                                    if (ODOTPWWrappers.PWWrappers.aaApi_SelectProject(projectID) <= 0)
                                     {
-                                        // omit this one with message - settings not found in sync folder
-                                        System.Windows.Forms.MessageBox.Show("Workspace omitted from dialog! " + newDir.strPWWorkSpaceDir + ", Setup info within sync folder not found or insufficient access");
-                                    }
-                                }
+                                        //error, failed to select project
+                                        System.Windows.Forms.MessageBox.Show("Workspace omitted from dialog! " + newDir.strPWWorkSpaceDir + ", Failed to select Sync folder, \n" + ODOTPWWrappers.PWWrappers.aaApi_GetLastErrorDetail());
 
+                                    }
+                                    else
+                                    {
+                                        // selected, time to select the docs
+
+                                        int docCount = ODOTPWWrappers.PWWrappers.aaApi_SelectDocumentsByProjectId(projectID);
+                                        bool settingsFound = false;
+
+                                        if (docCount > 0)
+                                        {
+                                            for (int i = 0; i <= docCount - 1; i++)
+                                            {
+                                                // get the docstring of each and if setupinfo.xml, we copycout, read that and enter our  dirs, add to workspace, done. can move one if you will
+
+                                                string filename = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentStringProperty(DocPropertyFileName, i);
+
+                                                if (filename.ToUpper() == @"SetUpInfo.xml".ToUpper())
+                                                {
+                                                    //import the file into memory
+                                                    settingsFound = true;
+                                                    int docID = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentNumericProperty(DocPropertyId, i);
+
+                                                    StringBuilder sbTempFile = new StringBuilder(1024);
+                                                    bool loaded = ODOTPWWrappers.PWWrappers.aaApi_CopyOutDocument(projectID, docID, null, sbTempFile, 1024);
+
+                                                    if (File.Exists(sbTempFile.ToString()))
+                                                    {
+                                                        using (System.Xml.XmlReader reader = System.Xml.XmlReader.Create(sbTempFile.ToString()))
+                                                        {
+                                                            reader.ReadToFollowing("OHDOTCEv02WorkSpaceInfo"); //to actually get inside the contents of the PWinfo element (else we dont get a line!)
+                                                            //first get the attributes from this specific element by name, as we already know the names!
+                                                            reader.MoveToFirstAttribute();
+                                                            do
+                                                            {
+                                                                string at_name = reader.LocalName;
+                                                                string at_val = reader.Value;
+
+                                                                if (at_name.ToUpper() == "Description".ToUpper())
+                                                                {
+                                                                    newDir.oldstrPWWorkspaceDesc = at_val;
+                                                                    newDir.strPWWorkspaceDesc = at_val;
+                                                                }
+                                                                else if (at_name.ToUpper() == "WorkSpaceName".ToUpper())
+                                                                {
+                                                                    newDir.oldstrPWWorkSpaceName = at_val;
+                                                                }
+                                                            } while (reader.MoveToNextAttribute());
+
+                                                            // add this new dir to the workspace for this DS
+                                                            foundWorkSpace.WorkSpaceDirs.Add(newDir);
+
+                                                            // make the tab indicate something is valid (boolsetup flag is what we use to verify all is wel)
+                                                            (Tabs[1] as PWTabViewModel).boolSetup = true;
+
+                                                            // if the workspace was newly created, also add that one to the pwtab! (logic is in the bool set earlier)
+                                                            if (isNewWorkSpace)
+                                                            {
+                                                                (Tabs[1] as PWTabViewModel).PWWorkSpaces.Add(foundWorkSpace);
+                                                            }
+
+                                                        }
+                                                    }
+                                                    else
+                                                    {
+                                                        // error, failed to copy out 
+                                                        System.Windows.Forms.MessageBox.Show("Workspace omitted from dialog! " + newDir.strPWWorkSpaceDir + ", Failed to copy out setup info from sync folder, \n" + ODOTPWWrappers.PWWrappers.aaApi_GetLastErrorDetail());
+                                                    }
+
+
+                                                    break;
+                                                    // once found, dont search anymore
+                                                }
+                                            }
+                                        }
+
+                                        if (!settingsFound)
+                                        {
+                                            // omit this one with message - settings not found in sync folder
+                                            System.Windows.Forms.MessageBox.Show("Workspace omitted from dialog! " + newDir.strPWWorkSpaceDir + ", Setup info within sync folder not found or insufficient access");
+                                        }
+                                    }
+
+
+                                }
+                                else
+                                {
+                                    // error, workspace folder not found
+                                    System.Windows.Forms.MessageBox.Show("Workspace omitted from dialog! " + newLine + ", workspace folder doesnt exist or insufficient access");
+                                }
 
                             }
                             else
                             {
-                                // error, workspace folder not found
-                            }
-
-                        }
-                        else
-                        {
-                            // so its a not ProjectWise Syncfolder, but check if it exists
-                            // if it does exist, check for someting if it has importable stuff, else give a message, and add as newworkspace
-                            if (Directory.Exists(newLine))
-                            {
-                                // exists, good, but still need settings added before loading it.
-                                if (File.Exists(newLine + "SetUpInfo.xml".ToUpper()))
+                                // so its a not ProjectWise Syncfolder, but check if it exists
+                                // if it does exist, check for someting if it has importable stuff, else give a message, and add as newworkspace
+                                if (Directory.Exists(newLine))
                                 {
-                                    // load it
-                                    using (System.Xml.XmlReader reader = System.Xml.XmlReader.Create(newLine + "SetUpInfo.xml".ToUpper()))
+                                    // exists, good, but still need settings added before loading it.
+                                    if (File.Exists(newLine + "SetUpInfo.xml".ToUpper()))
                                     {
-                                        reader.ReadToFollowing("OHDOTCEv02WorkSpaceInfo"); //to actually get inside the contents of the PWinfo element (else we dont get a line!)
-                                                                                           //first get the attributes from this specific element by name, as we already know the names!
-                                        reader.MoveToFirstAttribute();
-                                        do
+                                        // load it
+                                        using (System.Xml.XmlReader reader = System.Xml.XmlReader.Create(newLine + "SetUpInfo.xml".ToUpper()))
                                         {
-                                            string at_name = reader.LocalName;
-                                            string at_val = reader.Value;
-
-                                            if (at_name.ToUpper() == "Description".ToUpper())
+                                            reader.ReadToFollowing("OHDOTCEv02WorkSpaceInfo"); //to actually get inside the contents of the PWinfo element (else we dont get a line!)
+                                                                                               //first get the attributes from this specific element by name, as we already know the names!
+                                            reader.MoveToFirstAttribute();
+                                            do
                                             {
-                                                LocalNetworkVersionTabViewModel newVer = new LocalNetworkVersionTabViewModel(at_val);
-                                                newVer.oldName = at_val;
+                                                string at_name = reader.LocalName;
+                                                string at_val = reader.Value;
 
-                                                newVer.name = at_val;
-                                                newVer.strCustomConfigDir = "";
-                                                newVer.strWorkSetCFGDir = "";
-                                                newVer.boolDontConfigure = true;
-                                                newVer.strWorkSpaceDir = Directory.GetParent(newLine.TrimEnd('\\')).FullName + @"\";
+                                                if (at_name.ToUpper() == "Description".ToUpper())
+                                                {
+                                                    LocalNetworkVersionTabViewModel newVer = new LocalNetworkVersionTabViewModel(at_val);
+                                                    newVer.oldName = at_val;
 
-                                                (Tabs[0] as LocalNetworkTabViewModel).SubTabs.Add(newVer);
-                                                (Tabs[0] as LocalNetworkTabViewModel).subTabSelectedIndex = 0;
+                                                    newVer.name = at_val;
+                                                    newVer.strCustomConfigDir = "";
+                                                    newVer.strWorkSetCFGDir = "";
+                                                    newVer.boolDontConfigure = true;
+                                                    newVer.strWorkSpaceDir = Directory.GetParent(newLine.TrimEnd('\\')).FullName + @"\";
 
-                                                (Tabs[0] as LocalNetworkTabViewModel).boolSetup = true;
+                                                    (Tabs[0] as LocalNetworkTabViewModel).SubTabs.Add(newVer);
+                                                    (Tabs[0] as LocalNetworkTabViewModel).subTabSelectedIndex = 0;
 
-                                                break;
-                                            }
-                                        } while (reader.MoveToNextAttribute());
+                                                    (Tabs[0] as LocalNetworkTabViewModel).boolSetup = true;
+
+                                                    break;
+                                                }
+                                            } while (reader.MoveToNextAttribute());
+                                        }
+                                    }
+                                    else
+                                    {
+                                        // omit message -  settings not found
+                                        System.Windows.Forms.MessageBox.Show("Workspace omitted from dialog! " + newLine + ", Setup info within sync folder doesnt exist or insufficient access");
                                     }
                                 }
                                 else
                                 {
-                                    // omit message -  settings not found
-                                    System.Windows.Forms.MessageBox.Show("Workspace omitted from dialog! " + newLine + ", Setup info within sync folder doesnt exist or insufficient access");
+                                    // omit this one with message-Sync folder not found!
+                                    System.Windows.Forms.MessageBox.Show("Workspace omitted from dialog! " + newLine + ", workspace folder doesnt exist or insufficient access");
                                 }
-                            }
-                            else
-                            {
-                                // omit this one with message-Sync folder not found!
-                                System.Windows.Forms.MessageBox.Show("Workspace omitted from dialog! " + newLine + ", workspace folder doesnt exist or insufficient access");
-                            }
 
+
+                            }
 
                         }
-
+                        catch (Exception ex)
+                        {
+                            // omit this one with message - the line could not be loaded
+                            System.Windows.Forms.MessageBox.Show("Workspace omitted from dialog! " + line + ", " + ex.Message);
+                        }
                     }
 
                 }
@@ -670,7 +684,7 @@ namespace ZenlaZa.ViewModels
             }
             catch (Exception ex)
             {
-
+                System.Windows.Forms.MessageBox.Show("No workspace found to load, " + ex.Message);
             }
 
 

@@ -72,8 +72,8 @@ namespace ZenlaZa.ViewModels
 
             bool boolNetConnection = true;
 
-            setupNonPWWorkSpaces(curData);
-            setupPWWorkSpaces(curData);
+            if (!setupNonPWWorkSpaces(curData)) { boolNetConnection = false; }
+            if (!setupPWWorkSpaces(curData)) { boolNetConnection = false; }
             updateAllWorkSpaceLocFile(curData);
             saveLog(curData);
 
@@ -252,6 +252,7 @@ namespace ZenlaZa.ViewModels
 
         public static bool setupNonPWWorkSpaces(taskData curData)
         {
+            bool boolDownloaded = true;
             if (curData.boolLocalNetworkSetup)
             {
                 foreach (WorkSpaceData WorkSpace in curData.WorkSpaceDirs)
@@ -398,7 +399,6 @@ namespace ZenlaZa.ViewModels
                     }
                     if (!Directory.Exists(WorkSpace.strWorkSpaceDir + strSyncDataSlash))
                     {
-                        Directory.CreateDirectory(WorkSpace.strWorkSpaceDir + strSyncDataSlash);
                         try
                         {
                             Directory.CreateDirectory(WorkSpace.strWorkSpaceDir + strSyncDataSlash);
@@ -512,6 +512,7 @@ namespace ZenlaZa.ViewModels
                             bool boolNetConnection = GlobalMethods.downloadFTPFile(GlobalVars.FTPWebPrefix + GlobalVars.FTPDomain + GlobalVars.FTPWorkSpaceLoc + "Standards/Config/TemplateWorkSpaceCFG/OHDOTCEv02.cfg", strWorkSpaceCFGLoc);
                             if (!boolNetConnection)
                             {
+                                boolDownloaded = false;
                                 continue;
                             }
 
@@ -525,11 +526,12 @@ namespace ZenlaZa.ViewModels
 
                 }
             }
-            return true;
+            return boolDownloaded;
         }
 
         public static bool setupPWWorkSpaces(taskData curData)
         {
+            bool boolDownloaded = true;
             if (curData.boolPWExplorerSetup)
             {
                 foreach (PWWorkSpace pWWs in curData.PWExplorerDataSources)
@@ -965,6 +967,10 @@ namespace ZenlaZa.ViewModels
                                             GlobalVars.Log.Add(new Logger() { Type = Models.LogTypes.Error, BrushColor = Brushes.Red, message = "Failed to create workspace cfg file, " + strWorkSpaceCFGLoc + "\n    " + strErrMsg });
                                         }
                                     }
+                                    else
+                                    {
+                                        boolDownloaded = false;
+                                    }
 
 
                                 }
@@ -1023,7 +1029,7 @@ namespace ZenlaZa.ViewModels
                 }
             }
 
-            return true;
+            return boolDownloaded;
         }
 
         public static bool modifyWorkSpaceBlockName(string stroldBlockName, string strBlockName)
@@ -1309,6 +1315,7 @@ namespace ZenlaZa.ViewModels
                                         string strErrMsg = PWWrappers.aaApi_GetLastErrorMessage() + ": " + PWWrappers.aaApi_GetLastErrorDetail();
                                         GlobalVars.Log.Add(new Logger() { Type = Models.LogTypes.Error, BrushColor = Brushes.Red, message = "Failed to update " + strBlockName + " CSB to add new variable, _USTN_WORKSPACENAME = $(_USTN_CONFIGURATION)" + strWorkSpaceFolder + "\\\n    " + strErrMsg });
                                     }
+                                    Marshal.FreeHGlobal(pVarInfo);
 
                                 }
 
@@ -1488,6 +1495,7 @@ namespace ZenlaZa.ViewModels
                                         string strErrMsg = PWWrappers.aaApi_GetLastErrorMessage() + ": " + PWWrappers.aaApi_GetLastErrorDetail();
                                         GlobalVars.Log.Add(new Logger() { Type = Models.LogTypes.Error, BrushColor = Brushes.Red, message = "Failed to update Predefined " + strBlockName + " CSB to add new variable, _USTN_WORKSPACENAME = $(_USTN_CONFIGURATION)" + strWorkSpaceFolder + "\\\n    " + strErrMsg });
                                     }
+                                    Marshal.FreeHGlobal(pVarInfo);
 
                                 }
 
@@ -1563,6 +1571,7 @@ namespace ZenlaZa.ViewModels
                             string strErrMsg = PWWrappers.aaApi_GetLastErrorMessage() + ": " + PWWrappers.aaApi_GetLastErrorDetail();
                             GlobalVars.Log.Add(new Logger() { Type = Models.LogTypes.Error, BrushColor = Brushes.Red, message = "Failed to create _USTN_CONFIGURATION variable in Predefined " + strBlockName + " CSB\n    " + strErrMsg });
                         }
+                        Marshal.FreeHGlobal(pVarInfo);
 
                         //create _USTN_WORKSPACESROOT
                         if (strWorkSpaceFolder.ToUpper() != "WORKSPACES")
@@ -1601,6 +1610,7 @@ namespace ZenlaZa.ViewModels
                                     string strErrMsg = PWWrappers.aaApi_GetLastErrorMessage() + ": " + PWWrappers.aaApi_GetLastErrorDetail();
                                     GlobalVars.Log.Add(new Logger() { Type = Models.LogTypes.Error, BrushColor = Brushes.Red, message = "Failed to create _USTN_WORKSPACESROOT variable in Predefined " + strBlockName + " CSB\n    " + strErrMsg });
                                 }
+                                Marshal.FreeHGlobal(pVarInfo2);
                             }
                         }
 
@@ -1640,6 +1650,7 @@ namespace ZenlaZa.ViewModels
                                 string strErrMsg = PWWrappers.aaApi_GetLastErrorMessage() + ": " + PWWrappers.aaApi_GetLastErrorDetail();
                                 GlobalVars.Log.Add(new Logger() { Type = Models.LogTypes.Error, BrushColor = Brushes.Red, message = "Failed to create _USTN_WORKSPACENAME variable in Predefined " + strBlockName + " CSB\n    " + strErrMsg });
                             }
+                            Marshal.FreeHGlobal(pVarInfo);
                         }
                     }
                     else
@@ -1889,12 +1900,12 @@ namespace ZenlaZa.ViewModels
                     {
                         foreach (PWWorkSpaceDir pWWSD in pWWS.WorkSpaceDirs)
                         {
-                            tw.WriteLine("pw:\\\\" + pWWS.strPWDSName + "\\Documents\\" + pWWSD.strPWWorkSpaceDir + "SyncData\\");
+                            tw.WriteLine("pw:\\\\" + pWWS.strPWDSName + "\\Documents\\" + pWWSD.strPWWorkSpaceDir.TrimEnd('\\') + "\\SyncData\\");
                         }
                     }
                     foreach (WorkSpaceData curWD in curData.WorkSpaceDirs)
                     {
-                        tw.WriteLine(curWD.strWorkSpaceDir + "SyncData\\");
+                        tw.WriteLine(curWD.strWorkSpaceDir.TrimEnd('\\') + "\\SyncData\\");
                     }
                 }
                 GlobalVars.Log.Add(new Logger() { Type = Models.LogTypes.Message, BrushColor = Brushes.White, message = "Updated, C:\\ProgramData\\NorleLor\\OHDOTCEv02_WorkSpaceTools\\WorkSpacesSyncDataLocations.txt" });
