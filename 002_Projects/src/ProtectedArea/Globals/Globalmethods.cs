@@ -265,7 +265,7 @@ namespace RenbeTix.Globals
         {
             try
             {
-                String fileName = Path.GetFileName(SourcePath);
+                String fileName = Path.GetFileName(PWPath);
                 Int32 folderID = PWWrappers.aaApi_GetProjectIdByNamePath(Path.GetDirectoryName(PWPath));
                 if (folderID > 0)
                 {
@@ -298,7 +298,10 @@ namespace RenbeTix.Globals
                                                 {
                                                     File.Copy(SourcePath, checkoutFileName.ToString(), true);
                                                     //check in the file
-                                                    PWWrappers.aaApi_CheckInDocument(folderID, tmpdocID);
+                                                    if (!PWWrappers.aaApi_CheckInDocument(folderID, tmpdocID))
+                                                    {
+                                                        throw new Exception("Failed to check in " + PWPath);
+                                                    }
                                                     foundfolderID = folderID;
                                                     docid = tmpdocID;
                                                     moddate = PWWrappers.aaApi_GetDocumentStringProperty(40, index);
@@ -529,7 +532,10 @@ namespace RenbeTix.Globals
                                             {
                                                 File.Copy(SourcePath, checkoutFileName.ToString(), true);
                                                 //check in the file
-                                                PWWrappers.aaApi_CheckInDocument(folderID, tmpdocID);
+                                                if (!PWWrappers.aaApi_CheckInDocument(folderID, tmpdocID))
+                                                {
+                                                    throw new Exception("Failed to check in " + PWPath);
+                                                }
                                                 docid = tmpdocID;
                                                 moddate = PWWrappers.aaApi_GetDocumentStringProperty(40, index);
                                                 filesize = PWWrappers.aaApi_GetDocumentNumericProperty(7, index).ToString();

@@ -615,7 +615,7 @@ namespace RenbeTix.ViewModels
 
                     //show login dialog
 
-                    StringBuilder _strPWDSName = new StringBuilder();
+                    StringBuilder _strPWDSName = new StringBuilder(1024);
                     _strPWDSName.Append(strPWDSName);
 
                     IntPtr _loginret = ODOTPWWrappers.PWWrappers.aaApi_LoginDlgExt((IntPtr)0, new StringBuilder(), 2, _strPWDSName, 1024, new StringBuilder(), new StringBuilder(), new StringBuilder());
@@ -3042,7 +3042,7 @@ namespace RenbeTix.ViewModels
                         int _curFolderAddID = GlobalMethods.createMissingPWFolder(passedData.WorkSpaceDirectory + changedItem.RelativePath, false, out _addlogentry );
                         if (_curFolderAddID > 0)
                         {
-                            prevLocalData[changedItem.RelativePath].DocID = _curFolderAddID;
+                            prevLocalData[changedItem.RelativePath].FolderID = _curFolderAddID;
                         }
                         else
                         {
@@ -3084,7 +3084,7 @@ namespace RenbeTix.ViewModels
                                     //get web ref
                                     string foundversioned_relative_loc = GlobalVars.FTPWorkSpaceLoc + "DownGradeVersionFiles/" + changedItem.PrevCivilVersion.DisplayVersion + "_" + changedItem.FileName;
                                     List<Item> UpgradeVersionFiles = getHtmlItems(GlobalVars.FTPWebPrefix + GlobalVars.FTPDomain + GlobalVars.FTPWorkSpaceLoc + "DownGradeVersionFiles/", true);
-                                    var _finditem = UpgradeVersionFiles.FirstOrDefault(z => z.FileName.ToUpper() == (changedItem.PrevCivilVersion.DisplayVersion + "_" + changedItem.FileName).ToUpper());
+                                    var _finditem = UpgradeVersionFiles?.FirstOrDefault(z => z.FileName.ToUpper() == (changedItem.PrevCivilVersion.DisplayVersion + "_" + changedItem.FileName).ToUpper());
                                     if (_finditem != null)
                                     {
                                         _localPath = foundversioned_relative_loc;
@@ -3276,7 +3276,7 @@ namespace RenbeTix.ViewModels
                                     //get web ref
                                     string foundversioned_relative_loc = GlobalVars.FTPWorkSpaceLoc + "DownGradeVersionFiles/" + changedItem.PrevCivilVersion.DisplayVersion + "_" + changedItem.FileName;
                                     List<Item> UpgradeVersionFiles = getHtmlItems(GlobalVars.FTPWebPrefix + GlobalVars.FTPDomain + GlobalVars.FTPWorkSpaceLoc + "DownGradeVersionFiles/", true);
-                                    var _finditem = UpgradeVersionFiles.FirstOrDefault(z => z.FileName.ToUpper() == (changedItem.PrevCivilVersion.DisplayVersion + "_" + changedItem.FileName).ToUpper());
+                                    var _finditem = UpgradeVersionFiles?.FirstOrDefault(z => z.FileName.ToUpper() == (changedItem.PrevCivilVersion.DisplayVersion + "_" + changedItem.FileName).ToUpper());
                                     if (_finditem != null)
                                     {
                                         _localPath = foundversioned_relative_loc;
@@ -3685,6 +3685,17 @@ namespace RenbeTix.ViewModels
                                 bool _filefound = false;
                                 Models.Version _foundconstantversion = new Models.Version();
                                 List<Item> _ftpitem = getHtmlItems(GlobalVars.FTPWebPrefix + GlobalVars.FTPDomain + GlobalVars.FTPWorkSpaceLoc + "DownGradeVersionFiles/", true);
+                                if (_ftpitem == null)
+                                {
+                                    _hasfailedroll = true;
+                                    AddEntrytoLog(new Logger()
+                                    {
+                                        Type = LogTypes.Error,
+                                        BrushColor = Brushes.Red,
+                                        message = "    Failed to update/add file, " + previtem.Value.RelativePath + ", Failed to list the DownGradeVersionFiles folder on FTP"
+                                    });
+                                    continue;
+                                }
 
                                 bool _hitFound = false;
                                 foreach (Models.Version curVersion in Enumerable.Reverse(passedData.AvailableVersions))
@@ -3706,6 +3717,7 @@ namespace RenbeTix.ViewModels
                                             _foundconstantversion = curVersion;
                                             foundversioned_relative_loc = Downgradable_file_loc;
                                             _filefound = true;
+                                            break;
                                         }
                                         else
                                         {
@@ -4236,6 +4248,17 @@ namespace RenbeTix.ViewModels
                                     bool _filefound = false;
                                     Models.Version _foundconstantversion = new Models.Version();
                                     List<Item> _ftpitem = getHtmlItems(GlobalVars.FTPWebPrefix + GlobalVars.FTPDomain + GlobalVars.FTPWorkSpaceLoc + "DownGradeVersionFiles/", true);
+                                    if (_ftpitem == null)
+                                    {
+                                        _hasfailedroll = true;
+                                        AddEntrytoLog(new Logger()
+                                        {
+                                            Type = LogTypes.Error,
+                                            BrushColor = Brushes.Red,
+                                            message = "    Failed to update/add file, " + previtem.Value.RelativePath + ", Failed to list the DownGradeVersionFiles folder on FTP"
+                                        });
+                                        continue;
+                                    }
                                     
                                     bool _hitFound = false;
                                     foreach (Models.Version curVersion in Enumerable.Reverse(passedData.AvailableVersions))
@@ -4257,6 +4280,7 @@ namespace RenbeTix.ViewModels
                                                 _foundconstantversion = curVersion;
                                                 foundversioned_relative_loc = Downgradable_file_loc;
                                                 _filefound = true;
+                                                break;
                                             }
                                             else
                                             {
@@ -4580,6 +4604,12 @@ namespace RenbeTix.ViewModels
             }
             catch (Exception _ex)
             {
+                AddEntrytoLog(new Logger()
+                {
+                    Type = LogTypes.Error,
+                    BrushColor = Brushes.Red,
+                    message = "    Failed to save FTP metadata file! " + _ex.Message.ToString()
+                });
                 return false;
             }
         }
@@ -4599,7 +4629,12 @@ namespace RenbeTix.ViewModels
             }
             catch (Exception _ex)
             {
-
+                AddEntrytoLog(new Logger()
+                {
+                    Type = LogTypes.Error,
+                    BrushColor = Brushes.Red,
+                    message = "    Failed to save FTP metadata file! " + _ex.Message.ToString()
+                });
             }
         }
 
@@ -4618,7 +4653,12 @@ namespace RenbeTix.ViewModels
             }
             catch (Exception _ex)
             {
-
+                AddEntrytoLog(new Logger()
+                {
+                    Type = LogTypes.Error,
+                    BrushColor = Brushes.Red,
+                    message = "    Failed to save metadata file! " + _ex.Message.ToString()
+                });
             }
         }
         
@@ -4758,7 +4798,7 @@ namespace RenbeTix.ViewModels
 
                     //if not found upload
                     string _tmppath = System.IO.Path.GetTempPath();
-                    using (TextWriter tw = new StreamWriter(_tmppath + "SyncLog.txt", true))
+                    using (TextWriter tw = new StreamWriter(_tmppath + "SyncLog.txt", false))
                     {
                         foreach (Logger curLog in tabLog)
                         {
@@ -4786,7 +4826,7 @@ namespace RenbeTix.ViewModels
                 else
                 {
                     string _tmppath = System.IO.Path.GetTempPath();
-                    using (TextWriter tw = new StreamWriter(_tmppath + "SyncLog.txt", true))
+                    using (TextWriter tw = new StreamWriter(_tmppath + "SyncLog.txt", false))
                     {
                         foreach (Logger curLog in tabLog)
                         {
