@@ -68,9 +68,10 @@ namespace ZenlaZa.Globals
                 {
                     GlobalVars.isPWInitialized = PWWrappers.aaApi_Initialize();
                 }
-                catch
+                catch (Exception ex)
                 {
-                    //already initialized?? so close.
+                    //failed to initialize, log why
+                    GlobalVars.Log.Add(new Logger { Type = LogTypes.Error, BrushColor = System.Windows.Media.Brushes.Red, message = "Failed to initialize ProjectWise" + "\n    " + ex.Message.ToString() });
                 }
             }
 
@@ -123,9 +124,10 @@ namespace ZenlaZa.Globals
                 {
                     GlobalVars.isPWInitialized = PWWrappers.aaApi_Initialize();
                 }
-                catch
+                catch (Exception ex)
                 {
-                    //already initialized?? so close.
+                    //failed to initialize, log why
+                    GlobalVars.Log.Add(new Logger { Type = LogTypes.Error, BrushColor = System.Windows.Media.Brushes.Red, message = "Failed to initialize ProjectWise" + "\n    " + ex.Message.ToString() });
                 }
             }
 
