@@ -250,13 +250,13 @@ namespace RenbeTix.Globals
 
                 return foundfolderID;
             }
-            catch (Exception s)
+            catch (Exception ex)
             {
                 resultLog = new Models.Logger()
                 {
                     Type = Models.LogTypes.Error,
                     BrushColor = System.Windows.Media.Brushes.Red,
-                    message = "    Failed to create folder in PW: " + PWPath + ", " + s.Message.ToString()
+                    message = "    Failed to create folder in PW: " + PWPath + ", " + ex.Message.ToString()
                 };
                 return -1;
             }
@@ -281,11 +281,11 @@ namespace RenbeTix.Globals
                                 //Don't care links deleted
                                 if (PWWrappers.aaApi_GetDocumentNumericProperty(18, index) == 0)
                                 {
-                                    String file_name_in_pw = PWWrappers.aaApi_GetDocumentStringProperty(21, index);
+                                    String file_name_in_pw = PWWrappers.aaApi_GetDocumentStringProperty((int)PWDocProperty.WSDM_VERSIONED_FILE_NAME, index);
                                     if (file_name_in_pw.ToUpper() == fileName.ToUpper())
                                     {
                                         alreadyexistsbuterr = true;
-                                        Int32 tmpdocID = PWWrappers.aaApi_GetDocumentNumericProperty(1, index);
+                                        Int32 tmpdocID = PWWrappers.aaApi_GetDocumentNumericProperty((int)PWDocProperty.DM_DOCNUM, index);
                                         StringBuilder checkoutFileName = new StringBuilder(1024);
                                         Boolean resultPWcheckout = PWWrappers.aaApi_CheckOutDocument(folderID, tmpdocID, null, checkoutFileName, 1024);
                                         if (resultPWcheckout)
@@ -515,11 +515,11 @@ namespace RenbeTix.Globals
                             //null deleted
                             if (PWWrappers.aaApi_GetDocumentNumericProperty(18, index) == 0)
                             {
-                                String file_name_in_pw = PWWrappers.aaApi_GetDocumentStringProperty(21, index);
+                                String file_name_in_pw = PWWrappers.aaApi_GetDocumentStringProperty((int)PWDocProperty.WSDM_VERSIONED_FILE_NAME, index);
                                 if (file_name_in_pw.ToUpper() == fileName.ToUpper())
                                 {
                                     alreadyexistsbuterr = true;
-                                    Int32 tmpdocID = PWWrappers.aaApi_GetDocumentNumericProperty(1, index);
+                                    Int32 tmpdocID = PWWrappers.aaApi_GetDocumentNumericProperty((int)PWDocProperty.DM_DOCNUM, index);
                                     StringBuilder checkoutFileName = new StringBuilder(1024);
                                     Boolean resultPWcheckout = PWWrappers.aaApi_CheckOutDocument(folderID, tmpdocID, null, checkoutFileName, 1024);
                                     if (resultPWcheckout)
@@ -643,7 +643,6 @@ namespace RenbeTix.Globals
                         String sourceFile = SourcePath;
                         String filenamePW = Path.GetFileName(SourcePath);
                         String title = filenamePW;
-                        String ws_path = Path.GetDirectoryName(PWPath);
                         String foreignReference = null;
                         StringBuilder thumbnail = new StringBuilder(2048, 2048);
                         int status = 0;
@@ -798,11 +797,11 @@ namespace RenbeTix.Globals
                             if (PWWrappers.aaApi_GetDocumentNumericProperty(18, i) == 0)
                             {
                                 //delete the file
-                                String file_name_in_pw = PWWrappers.aaApi_GetDocumentStringProperty(21, i);
+                                String file_name_in_pw = PWWrappers.aaApi_GetDocumentStringProperty((int)PWDocProperty.WSDM_VERSIONED_FILE_NAME, i);
                                 if (file_name_in_pw.ToUpper() == passedFileName.ToUpper())
                                 {
 
-                                    Int32 tmpdocID = PWWrappers.aaApi_GetDocumentNumericProperty(1, i);
+                                    Int32 tmpdocID = PWWrappers.aaApi_GetDocumentNumericProperty((int)PWDocProperty.DM_DOCNUM, i);
 
                                     Boolean resultPW = PWWrappers.aaApi_DeleteDocument(8, folderID, tmpdocID);
                                     if (resultPW)
@@ -878,9 +877,9 @@ namespace RenbeTix.Globals
         {
             try
             {
-                Int32 docsuccess = PWWrappers.aaApi_SelectDocument(PWFolderID, PWDocID);
+                Int32 numDocs = PWWrappers.aaApi_SelectDocument(PWFolderID, PWDocID);
                 //if doc does not exist then must of been deleted
-                if (docsuccess == 0)
+                if (numDocs == 0)
                 {
                     resultLog = new Models.Logger()
                     {
@@ -891,7 +890,7 @@ namespace RenbeTix.Globals
                     return true;
                 }
                 //selecting the document failed, report the error
-                else if (docsuccess == -1)
+                else if (numDocs == -1)
                 {
 
                     String tempPWError = PWWrappers.aaApi_GetLastErrorDetail() + ", " + PWWrappers.aaApi_GetLastErrorMessage();
@@ -1000,9 +999,9 @@ namespace RenbeTix.Globals
         {
             try
             {
-                Int32 folderselectid = PWWrappers.aaApi_SelectProject(PWFolderID);
+                Int32 numFolders = PWWrappers.aaApi_SelectProject(PWFolderID);
                 //folder exists
-                if (folderselectid == 1)
+                if (numFolders == 1)
                 {
                     char separator = '\\';
                     StringBuilder path = new StringBuilder(1024);

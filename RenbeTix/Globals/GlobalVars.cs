@@ -15,7 +15,7 @@ namespace RenbeTix.Globals
         public static bool useHTTPS = true;
 
         /// <summary>
-        /// The server, unless the environment variables of the same names point elsewhere (the stand-in in stubs/StandardsServer)
+        /// The server, unless the environment variables of the same names point elsewhere
         /// </summary>
         public static string FTPWebPrefix = System.Environment.GetEnvironmentVariable("FTPWebPrefix") ?? "HTTPS://";
         public static string FTPDomain = System.Environment.GetEnvironmentVariable("FTPDomain") ?? "ftp.cadd-sync.example";

@@ -34,9 +34,9 @@ namespace RenbeTix.Models
 
 
         /// <summary>
-        /// Forth part of the version
+        /// Fourth part of the version
         /// </summary>
-        public int ForthVersionNum { get; set; }
+        public int FourthVersionNum { get; set; }
 
 
         /// <summary>
@@ -46,7 +46,7 @@ namespace RenbeTix.Models
         /// <returns></returns>
         public override string ToString()
         {
-            return DisplayVersion.Split(new char[] { '.' }, StringSplitOptions.RemoveEmptyEntries).Length.ToString() + "~" + FirstVersionNum.ToString() + "." + SecondVersionNum.ToString() + "." + ThirdVersionNum.ToString() + "." + ForthVersionNum.ToString();
+            return DisplayVersion.Split(new char[] { '.' }, StringSplitOptions.RemoveEmptyEntries).Length.ToString() + "~" + FirstVersionNum.ToString() + "." + SecondVersionNum.ToString() + "." + ThirdVersionNum.ToString() + "." + FourthVersionNum.ToString();
         }
 
 

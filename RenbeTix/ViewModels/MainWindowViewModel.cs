@@ -64,14 +64,14 @@ namespace RenbeTix.ViewModels
 
             foreach (string line in syncFileLines)
             {
-                string newLine = line.Trim().Replace('/', '\\');
-                if (newLine == "")
+                string syncDataLocation = line.Trim().Replace('/', '\\');
+                if (syncDataLocation == "")
                 {
                     continue;
                 }
-                if (!newLine.EndsWith(@"\"))
+                if (!syncDataLocation.EndsWith(@"\"))
                 {
-                    newLine = newLine + @"\";
+                    syncDataLocation = syncDataLocation + @"\";
                 }
 
                 try
@@ -80,11 +80,11 @@ namespace RenbeTix.ViewModels
                     string setUpInfoPath = "";
                     bool hasMetaData = false;
 
-                    if (newLine.ToUpper().StartsWith(@"PW:\\"))
+                    if (syncDataLocation.ToUpper().StartsWith(@"PW:\\"))
                     {
-                        string dataSourceName = newLine.Remove(0, 5); //remove pw:\\
+                        string dataSourceName = syncDataLocation.Remove(0, 5); //remove pw:\\
                         dataSourceName = dataSourceName.Substring(0, dataSourceName.IndexOf(@"\"));
-                        string syncPath = newLine.Substring((@"pw:\\" + dataSourceName + @"\Documents\").Length);
+                        string syncPath = syncDataLocation.Substring((@"pw:\\" + dataSourceName + @"\Documents\").Length);
 
                         newTab.TabType = TabTypes.PWExplorer;
                         newTab.strPWDSName = dataSourceName;
@@ -113,10 +113,10 @@ namespace RenbeTix.ViewModels
                         {
                             if (ODOTPWWrappers.PWWrappers.aaApi_GetDocumentNumericProperty(18, i) == 0)
                             {
-                                string docName = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentStringProperty(21, i);
+                                string docName = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentStringProperty((int)ODOTPWWrappers.PWDocProperty.WSDM_VERSIONED_FILE_NAME, i);
                                 if (docName.ToUpper() == "SetUpInfo.xml".ToUpper())
                                 {
-                                    setUpInfoDocID = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentNumericProperty(1, i);
+                                    setUpInfoDocID = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentNumericProperty((int)ODOTPWWrappers.PWDocProperty.DM_DOCNUM, i);
                                 }
                                 else if (docName.ToUpper() == "FileSyncMetaData.txt".ToUpper())
                                 {
@@ -135,10 +135,10 @@ namespace RenbeTix.ViewModels
                     else
                     {
                         newTab.TabType = TabTypes.Local_Network;
-                        newTab.WorkSpaceSyncDirectory = newLine;
-                        newTab.WorkSpaceDirectory = Directory.GetParent(newLine.TrimEnd('\\')).FullName + @"\";
-                        setUpInfoPath = newLine + "SetUpInfo.xml";
-                        hasMetaData = File.Exists(newLine + "FileSyncMetaData.txt");
+                        newTab.WorkSpaceSyncDirectory = syncDataLocation;
+                        newTab.WorkSpaceDirectory = Directory.GetParent(syncDataLocation.TrimEnd('\\')).FullName + @"\";
+                        setUpInfoPath = syncDataLocation + "SetUpInfo.xml";
+                        hasMetaData = File.Exists(syncDataLocation + "FileSyncMetaData.txt");
                     }
 
                     XmlDocument doc = new XmlDocument();
@@ -168,7 +168,7 @@ namespace RenbeTix.ViewModels
                         newTab.CivilVersionControl = GlobalMethods.findVersion(versionNode.InnerText.Split('~').Last(), AvailableVersions);
                         newTab.prevCivilVersionControl = newTab.CivilVersionControl;
                     }
-                    newTab.TabAvailibleVersions = new ObservableCollection<Models.Version>(AvailableVersions);
+                    newTab.TabAvailableVersions = new ObservableCollection<Models.Version>(AvailableVersions);
 
                     if (hasMetaData)
                     {
@@ -183,7 +183,7 @@ namespace RenbeTix.ViewModels
                 }
                 catch (Exception ex)
                 {
-                    log.Add(new Logger() { Type = LogTypes.Error, BrushColor = Brushes.Red, message = "Failed to load WorkSpace " + newLine + ", " + ex.Message.ToString() });
+                    log.Add(new Logger() { Type = LogTypes.Error, BrushColor = Brushes.Red, message = "Failed to load WorkSpace " + syncDataLocation + ", " + ex.Message.ToString() });
                 }
             }
         }
@@ -251,13 +251,13 @@ namespace RenbeTix.ViewModels
                             FirstVersionNum = numbers[0],
                             SecondVersionNum = numbers[1],
                             ThirdVersionNum = numbers[2],
-                            ForthVersionNum = numbers[3]
+                            FourthVersionNum = numbers[3]
                         });
                     }
                 }
             }
 
-            return result.OrderBy(x => x.FirstVersionNum).ThenBy(x => x.SecondVersionNum).ThenBy(x => x.ThirdVersionNum).ThenBy(x => x.ForthVersionNum).ToList();
+            return result.OrderBy(x => x.FirstVersionNum).ThenBy(x => x.SecondVersionNum).ThenBy(x => x.ThirdVersionNum).ThenBy(x => x.FourthVersionNum).ToList();
         }
     }
 }

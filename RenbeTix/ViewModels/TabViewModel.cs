@@ -35,7 +35,7 @@ namespace RenbeTix.ViewModels
         
         private Models.Version _prevCivilVersionControl = new Models.Version();
         private Models.Version _CivilVersionControl = new Models.Version();
-        private ObservableCollection<Models.Version> _TabAvailibleVersions = new ObservableCollection<Models.Version>();
+        private ObservableCollection<Models.Version> _TabAvailableVersions = new ObservableCollection<Models.Version>();
 
         private string _strPWDSName = "";
         private string _strPWDSDisplayName = "";
@@ -201,16 +201,16 @@ namespace RenbeTix.ViewModels
         }
 
 
-        public ObservableCollection<Models.Version> TabAvailibleVersions
+        public ObservableCollection<Models.Version> TabAvailableVersions
         {
             get
             {
-                return _TabAvailibleVersions;
+                return _TabAvailableVersions;
             }
             set
             {
-                _TabAvailibleVersions = value;
-                OnPropertyChanged("TabAvailibleVersions");
+                _TabAvailableVersions = value;
+                OnPropertyChanged("TabAvailableVersions");
             }
         }
 
@@ -429,7 +429,7 @@ namespace RenbeTix.ViewModels
             {
                 if(TabType == TabTypes.PWExplorer)
                 {
-                    bool _flag = false;
+                    bool _logFound = false;
                     int _projectDocCount = ODOTPWWrappers.PWWrappers.aaApi_SelectDocumentsByProjectId(WorkSpaceSyncPWFolderID);
                     if (_projectDocCount > 0)
                     {
@@ -439,11 +439,11 @@ namespace RenbeTix.ViewModels
 
                             if (_isDocDeleted == 0)
                             {
-                                var curDocFileName = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentStringProperty(21, _curDocIndex);
+                                var curDocFileName = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentStringProperty((int)ODOTPWWrappers.PWDocProperty.WSDM_VERSIONED_FILE_NAME, _curDocIndex);
                                 if (curDocFileName.ToUpper() == "SyncLog.txt".ToUpper())
                                 {
-                                    int _curDocID = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentNumericProperty(1, _curDocIndex);
-                                    _flag = true;
+                                    int _curDocID = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentNumericProperty((int)ODOTPWWrappers.PWDocProperty.DM_DOCNUM, _curDocIndex);
+                                    _logFound = true;
                                     StringBuilder _flName = new StringBuilder(1024);
                                     bool _co = ODOTPWWrappers.PWWrappers.aaApi_CopyOutDocument(WorkSpaceSyncPWFolderID, _curDocID, null, _flName, 1024);
                                     if (_co)
@@ -479,7 +479,7 @@ namespace RenbeTix.ViewModels
                                 //file is deleted skip
                             }
                         }
-                        if (!_flag)
+                        if (!_logFound)
                         {
                             AddEntrytoLog(new Logger()
                             {
@@ -600,8 +600,8 @@ namespace RenbeTix.ViewModels
             {
                 if (isPWDSLoggedIn)
                 {
-                    bool _setsss = ODOTPWWrappers.PWWrappers.aaApi_SetCurrentSession(DSsession);
-                    if (_setsss)
+                    bool _setsession = ODOTPWWrappers.PWWrappers.aaApi_SetCurrentSession(DSsession);
+                    if (_setsession)
                     {
                         return true;
                     }
@@ -615,10 +615,10 @@ namespace RenbeTix.ViewModels
 
                     //show login dialog
 
-                    StringBuilder _strPWDSName = new StringBuilder(1024);
-                    _strPWDSName.Append(strPWDSName);
+                    StringBuilder _sbPWDSName = new StringBuilder(1024);
+                    _sbPWDSName.Append(strPWDSName);
 
-                    IntPtr _loginret = ODOTPWWrappers.PWWrappers.aaApi_LoginDlgExt((IntPtr)0, new StringBuilder(), 2, _strPWDSName, 1024, new StringBuilder(), new StringBuilder(), new StringBuilder());
+                    IntPtr _loginret = ODOTPWWrappers.PWWrappers.aaApi_LoginDlgExt((IntPtr)0, new StringBuilder(), ODOTPWWrappers.PWConstants.LoginFlags.FIXED_DATASERVER, _sbPWDSName, 1024, new StringBuilder(), new StringBuilder(), new StringBuilder());
                     if (_loginret == ODOTPWWrappers.PWConstants.IDOK)
                     {
                         //must use the currnet session , use aaapi_setcurrentsession
@@ -823,7 +823,6 @@ namespace RenbeTix.ViewModels
 
             List<object> _retobj = await Task.Run(() => SyncThread(_passedData, _starttime));
 
-            TimeSpan _elapsedtime = DateTime.Now - _starttime;
 
             UpdateProgressBar("Sync Process complete, review log for any errors");
             EnableTabButtons = true;
@@ -876,9 +875,9 @@ namespace RenbeTix.ViewModels
                     {
                         //create copy erorrs list
                         copyzipErrors = new List<string>();
-                        foreach (System.Collections.DictionaryEntry _erit in _ex.Data)
+                        foreach (System.Collections.DictionaryEntry _errEntry in _ex.Data)
                         {
-                            copyzipErrors.Add(_erit.Key.ToString());
+                            copyzipErrors.Add(_errEntry.Key.ToString());
                         }
                         AddEntrytoLog(new Logger()
                         {
@@ -969,11 +968,10 @@ namespace RenbeTix.ViewModels
                         if (isPWDSLoggedIn)
                         {
                             //log in already set active datasource
-                            bool _setsss = ODOTPWWrappers.PWWrappers.aaApi_SetCurrentSession(passedData.DSsession);
-                            if(_setsss)
+                            bool _setsession = ODOTPWWrappers.PWWrappers.aaApi_SetCurrentSession(passedData.DSsession);
+                            if(_setsession)
                             {
                                 Dictionary<string, Item> _passedPWItems = new Dictionary<string, Item>();
-                                string _passedStandardsFolderFullPath = passedData.WorkSpaceDirectory;
 
                                 UpdateProgressBar("Setting up Initial FTP MetaData...");
 
@@ -1330,8 +1328,8 @@ namespace RenbeTix.ViewModels
                     if (isPWDSLoggedIn)
                     {
                         //log in already set active datasource
-                        bool _setsss = ODOTPWWrappers.PWWrappers.aaApi_SetCurrentSession(passedData.DSsession);
-                        if (_setsss)
+                        bool _setsession = ODOTPWWrappers.PWWrappers.aaApi_SetCurrentSession(passedData.DSsession);
+                        if (_setsession)
                         {
                             UpdateProgressBar("Getting Previous FTP MetaData...");
                             Dictionary<string, Item> prevFTPData = getprevFTPItemsPW(passedData);
@@ -1510,8 +1508,8 @@ namespace RenbeTix.ViewModels
                     if (isPWDSLoggedIn)
                     {
                         //log in already set active datasource
-                        bool _setsss = ODOTPWWrappers.PWWrappers.aaApi_SetCurrentSession(passedData.DSsession);
-                        if (_setsss)
+                        bool _setsession = ODOTPWWrappers.PWWrappers.aaApi_SetCurrentSession(passedData.DSsession);
+                        if (_setsession)
                         {
                             
                             UpdateProgressBar("Processing WorkSpace changes (" + changedLocalItems.Count.ToString() + ")...");
@@ -1645,7 +1643,6 @@ namespace RenbeTix.ViewModels
             //will only run if not already downloaded
             try
             {
-                string remoteUri = GlobalVars.FTPWorkSpaceLoc + "Standards" + strVersion + ".zip";
                 localPath = localPath.Replace('/', '\\');
                 //already down loaded
                 if (GlobalVars.downloadedzips.Contains(localPath + "Standards" + strVersion + ".zip"))
@@ -2103,10 +2100,10 @@ namespace RenbeTix.ViewModels
 
                         if (_isDocDeleted == 0)
                         {
-                            var curDocFileName = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentStringProperty(21, _curDocIndex);
+                            var curDocFileName = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentStringProperty((int)ODOTPWWrappers.PWDocProperty.WSDM_VERSIONED_FILE_NAME, _curDocIndex);
                             if (curDocFileName.ToUpper() == "FTPFileSyncMetaData.txt".ToUpper())
                             {
-                                int _curDocID = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentNumericProperty(1, _curDocIndex);
+                                int _curDocID = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentNumericProperty((int)ODOTPWWrappers.PWDocProperty.DM_DOCNUM, _curDocIndex);
                                 StringBuilder _outPath = new StringBuilder(1024);
                                 bool _co = ODOTPWWrappers.PWWrappers.aaApi_CopyOutDocument(passedData.WorkSpaceSyncPWFolderID, _curDocID, null, _outPath, 1024);
                                 if (_co)
@@ -2187,8 +2184,7 @@ namespace RenbeTix.ViewModels
                 if (File.Exists(FTPMetaDataFullPath))
                 {
                     string[] lines = File.ReadAllLines(FTPMetaDataFullPath);
-                    List<string> listA = new List<string>(lines);
-                    foreach (string curLine in listA)
+                    foreach (string curLine in lines)
                     {
                         string[] curLineSplit;
                         if (curLine.Contains("|"))
@@ -2289,10 +2285,10 @@ namespace RenbeTix.ViewModels
 
                         if (_isDocDeleted == 0)
                         {
-                            var curDocFileName = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentStringProperty(21, _curDocIndex);
+                            var curDocFileName = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentStringProperty((int)ODOTPWWrappers.PWDocProperty.WSDM_VERSIONED_FILE_NAME, _curDocIndex);
                             if (curDocFileName.ToUpper() == "FileSyncMetaData.txt".ToUpper())
                             {
-                                int _curDocID = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentNumericProperty(1, _curDocIndex);
+                                int _curDocID = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentNumericProperty((int)ODOTPWWrappers.PWDocProperty.DM_DOCNUM, _curDocIndex);
                                 StringBuilder _outPath = new StringBuilder(1024);
                                 bool _co = ODOTPWWrappers.PWWrappers.aaApi_CopyOutDocument(passedData.WorkSpaceSyncPWFolderID, _curDocID, null, _outPath, 1024);
                                 if(_co)
@@ -2372,8 +2368,7 @@ namespace RenbeTix.ViewModels
                 if (File.Exists(localMetaDataFullPath))
                 {
                     string[] lines = File.ReadAllLines(localMetaDataFullPath);
-                    List<string> listA = new List<string>(lines);
-                    foreach (string curLine in listA)
+                    foreach (string curLine in lines)
                     {
                         string[] curLineSplit;
                         if (curLine.Contains("|"))
@@ -2558,9 +2553,9 @@ namespace RenbeTix.ViewModels
 
                                 if (_isDocDeleted == 0)
                                 {
-                                    int _curDocID = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentNumericProperty(1, _curfileindex);
+                                    int _curDocID = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentNumericProperty((int)ODOTPWWrappers.PWDocProperty.DM_DOCNUM, _curfileindex);
                                     string curDocModifiedDate = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentStringProperty(40, _curfileindex);
-                                    string _cur_doc_filename = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentStringProperty(21, _curfileindex);
+                                    string _cur_doc_filename = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentStringProperty((int)ODOTPWWrappers.PWDocProperty.WSDM_VERSIONED_FILE_NAME, _curfileindex);
                                     int _cur_doc_filesize = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentNumericProperty(7, _curfileindex);
 
                                     System.Text.StringBuilder _subpath = new System.Text.StringBuilder(1024);
@@ -2673,10 +2668,9 @@ namespace RenbeTix.ViewModels
 
             try
             {
-                string _WorkSpaceDirectory = passedData.WorkSpaceDirectory;
 
 
-                string[] entries = Directory.GetFileSystemEntries(_WorkSpaceDirectory + "Standards" + @"\", "*", SearchOption.AllDirectories);
+                string[] entries = Directory.GetFileSystemEntries(passedData.WorkSpaceDirectory + "Standards" + @"\", "*", SearchOption.AllDirectories);
 
                 foreach (var item in entries)
                 {
@@ -3083,8 +3077,8 @@ namespace RenbeTix.ViewModels
 
                                     //get web ref
                                     string foundversioned_relative_loc = GlobalVars.FTPWorkSpaceLoc + "DownGradeVersionFiles/" + changedItem.PrevCivilVersion.DisplayVersion + "_" + changedItem.FileName;
-                                    List<Item> UpgradeVersionFiles = getHtmlItems(GlobalVars.FTPWebPrefix + GlobalVars.FTPDomain + GlobalVars.FTPWorkSpaceLoc + "DownGradeVersionFiles/", true);
-                                    var _finditem = UpgradeVersionFiles?.FirstOrDefault(z => z.FileName.ToUpper() == (changedItem.PrevCivilVersion.DisplayVersion + "_" + changedItem.FileName).ToUpper());
+                                    List<Item> downGradeVersionFiles = getHtmlItems(GlobalVars.FTPWebPrefix + GlobalVars.FTPDomain + GlobalVars.FTPWorkSpaceLoc + "DownGradeVersionFiles/", true);
+                                    var _finditem = downGradeVersionFiles?.FirstOrDefault(z => z.FileName.ToUpper() == (changedItem.PrevCivilVersion.DisplayVersion + "_" + changedItem.FileName).ToUpper());
                                     if (_finditem != null)
                                     {
                                         _localPath = foundversioned_relative_loc;
@@ -3275,8 +3269,8 @@ namespace RenbeTix.ViewModels
 
                                     //get web ref
                                     string foundversioned_relative_loc = GlobalVars.FTPWorkSpaceLoc + "DownGradeVersionFiles/" + changedItem.PrevCivilVersion.DisplayVersion + "_" + changedItem.FileName;
-                                    List<Item> UpgradeVersionFiles = getHtmlItems(GlobalVars.FTPWebPrefix + GlobalVars.FTPDomain + GlobalVars.FTPWorkSpaceLoc + "DownGradeVersionFiles/", true);
-                                    var _finditem = UpgradeVersionFiles?.FirstOrDefault(z => z.FileName.ToUpper() == (changedItem.PrevCivilVersion.DisplayVersion + "_" + changedItem.FileName).ToUpper());
+                                    List<Item> downGradeVersionFiles = getHtmlItems(GlobalVars.FTPWebPrefix + GlobalVars.FTPDomain + GlobalVars.FTPWorkSpaceLoc + "DownGradeVersionFiles/", true);
+                                    var _finditem = downGradeVersionFiles?.FirstOrDefault(z => z.FileName.ToUpper() == (changedItem.PrevCivilVersion.DisplayVersion + "_" + changedItem.FileName).ToUpper());
                                     if (_finditem != null)
                                     {
                                         _localPath = foundversioned_relative_loc;
@@ -3469,7 +3463,7 @@ namespace RenbeTix.ViewModels
                                             }
                                             else
                                             {
-                                                if (changedItem.CurCivilVersion.ForthVersionNum > passedData.CivilVersionControl.ForthVersionNum)
+                                                if (changedItem.CurCivilVersion.FourthVersionNum > passedData.CivilVersionControl.FourthVersionNum)
                                                 {
                                                     //do nothing
                                                     _runChange = false;
@@ -3625,7 +3619,7 @@ namespace RenbeTix.ViewModels
                         {
                             if (previtem.Value.CivilVersion.FirstVersionNum < passedData.CivilVersionControl.FirstVersionNum)
                             {
-                                _isdowngrade = false; ;
+                                _isdowngrade = false;
                             }
                             else
                             {
@@ -3633,7 +3627,7 @@ namespace RenbeTix.ViewModels
                                 {
                                     if (previtem.Value.CivilVersion.SecondVersionNum < passedData.CivilVersionControl.SecondVersionNum)
                                     {
-                                        _isdowngrade = false; ;
+                                        _isdowngrade = false;
                                     }
                                     else
                                     {
@@ -3641,13 +3635,13 @@ namespace RenbeTix.ViewModels
                                         {
                                             if (previtem.Value.CivilVersion.ThirdVersionNum < passedData.CivilVersionControl.ThirdVersionNum)
                                             {
-                                                _isdowngrade = false; ;
+                                                _isdowngrade = false;
                                             }
                                             else
                                             {
-                                                if (previtem.Value.CivilVersion.ForthVersionNum <= passedData.CivilVersionControl.ForthVersionNum)
+                                                if (previtem.Value.CivilVersion.FourthVersionNum <= passedData.CivilVersionControl.FourthVersionNum)
                                                 {
-                                                    _isdowngrade = false; ;
+                                                    _isdowngrade = false;
                                                 }
                                                 else
                                                 {
@@ -3683,7 +3677,7 @@ namespace RenbeTix.ViewModels
                                 //get default exists
                                 string Downgradable_file_loc = "";
                                 bool _filefound = false;
-                                Models.Version _foundconstantversion = new Models.Version();
+                                Models.Version _foundversion = new Models.Version();
                                 List<Item> _ftpitem = getHtmlItems(GlobalVars.FTPWebPrefix + GlobalVars.FTPDomain + GlobalVars.FTPWorkSpaceLoc + "DownGradeVersionFiles/", true);
                                 if (_ftpitem == null)
                                 {
@@ -3714,7 +3708,7 @@ namespace RenbeTix.ViewModels
                                         var _findFTPItem = _ftpitem.FirstOrDefault(z => z.FileName.ToUpper() == (curVersion.DisplayVersion + "_" + previtem.Value.FileName).ToUpper());
                                         if (_findFTPItem != null)
                                         {
-                                            _foundconstantversion = curVersion;
+                                            _foundversion = curVersion;
                                             foundversioned_relative_loc = Downgradable_file_loc;
                                             _filefound = true;
                                             break;
@@ -3743,14 +3737,14 @@ namespace RenbeTix.ViewModels
 
                                 if (_filefound)
                                 {
-                                    string _Downgraded_folder_path = Path.GetTempPath();
-                                    _Downgraded_folder_path += previtem.Value.FileName;
+                                    string _Downgraded_file_path = Path.GetTempPath();
+                                    _Downgraded_file_path += previtem.Value.FileName;
 
                                     try
                                     {
                                         using (var client = new WebClient())
                                         {
-                                            client.DownloadFile(GlobalVars.FTPWebPrefix + GlobalVars.FTPDomain + foundversioned_relative_loc, _Downgraded_folder_path);
+                                            client.DownloadFile(GlobalVars.FTPWebPrefix + GlobalVars.FTPDomain + foundversioned_relative_loc, _Downgraded_file_path);
                                         }
 
                                         Logger _fileadd;
@@ -3758,14 +3752,14 @@ namespace RenbeTix.ViewModels
                                         int _curDocID;
                                         string _curModDate;
                                         string _cursize;
-                                        bool _suc = GlobalMethods.importdoctoPW(passedData.WorkSpaceDirectory + previtem.Value.RelativePath, _Downgraded_folder_path, out _curFolderAddID, out _curDocID, out _curModDate, out _cursize, out _fileadd);
+                                        bool _suc = GlobalMethods.importdoctoPW(passedData.WorkSpaceDirectory + previtem.Value.RelativePath, _Downgraded_file_path, out _curFolderAddID, out _curDocID, out _curModDate, out _cursize, out _fileadd);
 
                                         //only add eneties that work                                    
                                         if (_suc)
                                         {
                                             previtem.Value.ModDate = _curModDate;
                                             previtem.Value.fileSize = _cursize;
-                                            previtem.Value.CivilVersion = _foundconstantversion;
+                                            previtem.Value.CivilVersion = _foundversion;
                                         }
                                         else
                                         {
@@ -3773,7 +3767,7 @@ namespace RenbeTix.ViewModels
                                         AddEntrytoLog(_fileadd);
                                         try
                                         {
-                                            System.IO.File.Delete(_Downgraded_folder_path);
+                                            System.IO.File.Delete(_Downgraded_file_path);
                                         }
                                         catch
                                         {
@@ -3832,10 +3826,10 @@ namespace RenbeTix.ViewModels
 
                             if (_isDocDeleted == 0)
                             {
-                                var curDocFileName = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentStringProperty(21, _curDocIndex);
+                                var curDocFileName = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentStringProperty((int)ODOTPWWrappers.PWDocProperty.WSDM_VERSIONED_FILE_NAME, _curDocIndex);
                                 if (curDocFileName.ToUpper() == "SetUpInfo.xml".ToUpper())
                                 {
-                                    int _curDocID = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentNumericProperty(1, _curDocIndex);
+                                    int _curDocID = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentNumericProperty((int)ODOTPWWrappers.PWDocProperty.DM_DOCNUM, _curDocIndex);
                                     StringBuilder _filepath = new StringBuilder(1024);
                                     bool _ch = ODOTPWWrappers.PWWrappers.aaApi_CheckOutDocument(passedData.WorkSpaceSyncPWFolderID, _curDocID, null, _filepath, 1024);
                                     if (_ch)
@@ -4047,7 +4041,7 @@ namespace RenbeTix.ViewModels
                                             }
                                             else
                                             {
-                                                if (changedItem.CurCivilVersion.ForthVersionNum > passedData.CivilVersionControl.ForthVersionNum)
+                                                if (changedItem.CurCivilVersion.FourthVersionNum > passedData.CivilVersionControl.FourthVersionNum)
                                                 {
                                                     //do nothing
                                                     _runChange = false;
@@ -4188,7 +4182,7 @@ namespace RenbeTix.ViewModels
                             {
                                 if (previtem.Value.CivilVersion.FirstVersionNum < passedData.CivilVersionControl.FirstVersionNum)
                                 {
-                                    _isdowngrade = false;;
+                                    _isdowngrade = false;
                                 }
                                 else
                                 {
@@ -4196,7 +4190,7 @@ namespace RenbeTix.ViewModels
                                     {
                                         if (previtem.Value.CivilVersion.SecondVersionNum < passedData.CivilVersionControl.SecondVersionNum)
                                         {
-                                            _isdowngrade = false; ;
+                                            _isdowngrade = false;
                                         }
                                         else
                                         {
@@ -4204,13 +4198,13 @@ namespace RenbeTix.ViewModels
                                             {
                                                 if (previtem.Value.CivilVersion.ThirdVersionNum < passedData.CivilVersionControl.ThirdVersionNum)
                                                 {
-                                                    _isdowngrade = false; ;
+                                                    _isdowngrade = false;
                                                 }
                                                 else
                                                 {
-                                                    if (previtem.Value.CivilVersion.ForthVersionNum <= passedData.CivilVersionControl.ForthVersionNum)
+                                                    if (previtem.Value.CivilVersion.FourthVersionNum <= passedData.CivilVersionControl.FourthVersionNum)
                                                     {
-                                                        _isdowngrade = false; ;
+                                                        _isdowngrade = false;
                                                     }
                                                     else
                                                     {
@@ -4246,7 +4240,7 @@ namespace RenbeTix.ViewModels
                                     //get default exists
                                     string Downgradable_file_loc = "";
                                     bool _filefound = false;
-                                    Models.Version _foundconstantversion = new Models.Version();
+                                    Models.Version _foundversion = new Models.Version();
                                     List<Item> _ftpitem = getHtmlItems(GlobalVars.FTPWebPrefix + GlobalVars.FTPDomain + GlobalVars.FTPWorkSpaceLoc + "DownGradeVersionFiles/", true);
                                     if (_ftpitem == null)
                                     {
@@ -4277,7 +4271,7 @@ namespace RenbeTix.ViewModels
                                             var _findFTPItem = _ftpitem.FirstOrDefault(z => z.FileName.ToUpper() == (curVersion.DisplayVersion + "_" + previtem.Value.FileName).ToUpper());
                                             if (_findFTPItem != null)
                                             {
-                                                _foundconstantversion = curVersion;
+                                                _foundversion = curVersion;
                                                 foundversioned_relative_loc = Downgradable_file_loc;
                                                 _filefound = true;
                                                 break;
@@ -4316,7 +4310,7 @@ namespace RenbeTix.ViewModels
 
                                             previtem.Value.ModDate = File.GetLastWriteTimeUtc(previtem.Value.FullPath).ToString();
                                             previtem.Value.fileSize = new System.IO.FileInfo(previtem.Value.FullPath).Length.ToString();
-                                            previtem.Value.CivilVersion = _foundconstantversion;
+                                            previtem.Value.CivilVersion = _foundversion;
                                             AddEntrytoLog(new Logger()
                                             {
                                                 Type = LogTypes.Message,
@@ -4415,7 +4409,7 @@ namespace RenbeTix.ViewModels
             int _projectId = ODOTPWWrappers.PWWrappers.aaApi_GetProjectIdByNamePath(_workingstandardsfolderapplicationpath);
             if (_projectId > 0)
             {
-                Dictionary<string, int> ODs = new Dictionary<string, int>();
+                Dictionary<string, int> _appDocIDs = new Dictionary<string, int>();
                 string curWorkingAppPWDocumentPath = "";
                 //documents found without any recursion - will not contain documents in subfolders
                 int _cfilecount = ODOTPWWrappers.PWWrappers.aaApi_SelectDocumentsByProjectId(_projectId);
@@ -4427,8 +4421,8 @@ namespace RenbeTix.ViewModels
 
                         if (_isDocDeleted == 0)
                         {
-                            var curDocFileName = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentStringProperty(21, _curfileindex);
-                            int _curDocID = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentNumericProperty(1, _curfileindex);
+                            var curDocFileName = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentStringProperty((int)ODOTPWWrappers.PWDocProperty.WSDM_VERSIONED_FILE_NAME, _curfileindex);
+                            int _curDocID = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentNumericProperty((int)ODOTPWWrappers.PWDocProperty.DM_DOCNUM, _curfileindex);
                             if (curDocFileName.ToUpper() == "AppDependencies.xml".ToUpper())
                             {
                                 //copy out
@@ -4453,7 +4447,7 @@ namespace RenbeTix.ViewModels
                             }
                             else
                             {
-                                ODs.Add(curDocFileName.ToUpper(), _curDocID);
+                                _appDocIDs.Add(curDocFileName.ToUpper(), _curDocID);
                             }
 
                         }
@@ -4463,7 +4457,7 @@ namespace RenbeTix.ViewModels
                         }
                     }
 
-                    if(curWorkingAppPWDocumentPath != "" && ODs.Count > 0)
+                    if(curWorkingAppPWDocumentPath != "" && _appDocIDs.Count > 0)
                     {
                         XmlDocument doc = new XmlDocument();
                         doc.Load(curWorkingAppPWDocumentPath);
@@ -4480,9 +4474,9 @@ namespace RenbeTix.ViewModels
                                     {
                                         _curParent = curParentNode.SelectSingleNode("Name").InnerText.ToUpper();
 
-                                        if (ODs.ContainsKey(_curParent))
+                                        if (_appDocIDs.ContainsKey(_curParent))
                                         {
-                                            int _curParentDocID = ODs[_curParent];
+                                            int _curParentDocID = _appDocIDs[_curParent];
                                             //get list of children from the xml
                                             XmlNodeList _curChilds = curParentNode.SelectNodes("Children/Child");
 
@@ -4490,9 +4484,9 @@ namespace RenbeTix.ViewModels
                                             {
                                                 string _curChild = curChildNode.InnerText.ToUpper();
 
-                                                if (ODs.ContainsKey(_curChild))
+                                                if (_appDocIDs.ContainsKey(_curChild))
                                                 {
-                                                    int _curChildDocID = ODs[_curChild];
+                                                    int _curChildDocID = _appDocIDs[_curChild];
                                                     //child, source = parents
                                                     ODOTPWWrappers.PWHelpers.AddnonCADPWDocRef(_projectId, _curParentDocID, _projectId, _curChildDocID, false, 177);
                                                 }
@@ -4737,10 +4731,10 @@ namespace RenbeTix.ViewModels
 
                         if (_isDocDeleted == 0)
                         {
-                            var curDocFileName = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentStringProperty(21, _curDocIndex);
+                            var curDocFileName = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentStringProperty((int)ODOTPWWrappers.PWDocProperty.WSDM_VERSIONED_FILE_NAME, _curDocIndex);
                             if (curDocFileName.ToUpper() == "SyncLog.txt".ToUpper())
                             {
-                                int _curDocID = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentNumericProperty(1, _curDocIndex);
+                                int _curDocID = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentNumericProperty((int)ODOTPWWrappers.PWDocProperty.DM_DOCNUM, _curDocIndex);
                                 StringBuilder _outPath = new StringBuilder(1024);
                                 bool _ch = ODOTPWWrappers.PWWrappers.aaApi_CheckOutDocument(passedData.WorkSpaceSyncPWFolderID, _curDocID, null, _outPath, 1024);
                                 if(_ch)
