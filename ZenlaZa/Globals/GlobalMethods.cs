@@ -138,7 +138,7 @@ namespace ZenlaZa.Globals
                 sb_DataSourceBufferOut.Append(DSName);
 
 
-                IntPtr result = PWWrappers.aaApi_LoginDlgExt((IntPtr)(uint)0, null, PWConstants.LoginFlags.DISPLAY_AS_ADMIN | PWConstants.LoginFlags.FIXED_DATASERVER, sb_DataSourceBufferOut, 1024, new StringBuilder(), new StringBuilder(), null);
+                IntPtr result = PWWrappers.aaApi_LoginDlgExt(IntPtr.Zero, null, PWConstants.LoginFlags.DISPLAY_AS_ADMIN | PWConstants.LoginFlags.FIXED_DATASERVER, sb_DataSourceBufferOut, 1024, new StringBuilder(), new StringBuilder(), null);
 
 
                 if (result != PWConstants.IDOK)
@@ -149,7 +149,7 @@ namespace ZenlaZa.Globals
                     {
                         sb_DataSourceBufferOut = new StringBuilder(1024);
                         sb_DataSourceBufferOut.Append(DSName);
-                        result = PWWrappers.aaApi_LoginDlgExt((IntPtr)(uint)0, null, PWConstants.LoginFlags.DISPLAY_NORMAL | PWConstants.LoginFlags.FIXED_DATASERVER, sb_DataSourceBufferOut, 1024, new StringBuilder(), new StringBuilder(), null);
+                        result = PWWrappers.aaApi_LoginDlgExt(IntPtr.Zero, null, PWConstants.LoginFlags.DISPLAY_NORMAL | PWConstants.LoginFlags.FIXED_DATASERVER, sb_DataSourceBufferOut, 1024, new StringBuilder(), new StringBuilder(), null);
 
                         isNonAdmin = true;
                     }
@@ -304,7 +304,6 @@ namespace ZenlaZa.Globals
 
                 using WebClient client = new WebClient();
                 string result = client.DownloadString(url);
-                client.Dispose();
                 string[] lines = result.Split(new[] { "<br>", "\r\n", "\r", "\n" }, StringSplitOptions.None);
                 foreach (string lineToFormat in lines)
                 {

@@ -1,6 +1,5 @@
 using ZenlaZa.Models;
 using System.Collections.ObjectModel;
-using System.Collections.ObjectModel;
 using System.Windows;
 
 namespace ZenlaZa.Globals
@@ -22,7 +21,7 @@ namespace ZenlaZa.Globals
         public static bool isPWInitialized;
 
         /// <summary>
-        /// The server, unless the environment variables of the same names point elsewhere (the stand-in in stubs/StandardsServer)
+        /// The server, unless the environment variables of the same names point elsewhere
         /// </summary>
         public static string FTPWebPrefix = System.Environment.GetEnvironmentVariable("FTPWebPrefix") ?? "HTTPS://";
         public static string FTPDomain = System.Environment.GetEnvironmentVariable("FTPDomain") ?? "ftp.cadd-sync.example";

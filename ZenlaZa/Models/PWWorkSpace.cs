@@ -181,7 +181,7 @@ namespace ZenlaZa.Models
             }
             WorkSpaceDirs.Add(wsd);
         }
-        private void RemoveWS(object p)
+        private void RemoveDS(object p)
         {
             RemoveDSRequested?.Invoke(this, EventArgs.Empty);
         }

@@ -170,7 +170,7 @@ namespace ZenlaZa.Models
         public void SetWorkSpace()
         {
 
-            nint x = PWWrappers.aaApi_ActivateDatasourceByHandle(DSHandle);
+            nint activatedDS = PWWrappers.aaApi_ActivateDatasourceByHandle(DSHandle);
 
             WindowInteropHelper helper = new WindowInteropHelper(MainWindowView.AppWindow);
             nint WinHandle = helper.Handle;

@@ -536,7 +536,7 @@ namespace ZenlaZa.ViewModels
             {
                 foreach (PWWorkSpace pWWs in curData.PWExplorerDataSources)
                 {
-                    IntPtr blRtn = PWWrappers.aaApi_ActivateDatasourceByHandle(pWWs.DSHandle);
+                    PWWrappers.aaApi_ActivateDatasourceByHandle(pWWs.DSHandle);
                     GlobalVars.Log.Add(new Logger() { Type = Models.LogTypes.Message, BrushColor = Brushes.White, message = "Setting up workspaces within DataSource: " + pWWs.strPWDSName });
                     foreach (PWWorkSpaceDir pWWsd in pWWs.WorkSpaceDirs)
                     {
@@ -619,7 +619,7 @@ namespace ZenlaZa.ViewModels
                         {
                             for (int i = 0; i <= documentCount - 1; i++)
                             {
-                                string docName = PWWrappers.aaApi_GetDocumentStringProperty(21, i);
+                                string docName = PWWrappers.aaApi_GetDocumentStringProperty((int)PWDocProperty.WSDM_VERSIONED_FILE_NAME, i);
                                 if (docName.ToUpper() == "SOLRIMEXCreateWorkSetDefaults.txt".ToUpper())
                                 {
                                     boolSOLRIMEXCreateWorkSetDefaultExists = true;
@@ -666,11 +666,11 @@ namespace ZenlaZa.ViewModels
                                 int FileTypeId = PWWrappers.aaApi_GetFExtensionApplication(FileExtension);
                                 int CreatedByUserId = 0;
                                 int ModifiedByUserId = 0;
-                                string DoucmentName = "SOLRIMEXCreateWorkSetDefaults.txt";
+                                string DocumentName = "SOLRIMEXCreateWorkSetDefaults.txt";
                                 string DocumentDescription = null;
-                                StringBuilder strErr = new StringBuilder(2048, 2048);
-                                int TamperedValue = 0;
-                                if (PWWrappers.aaApi_CreateDocument(ref NewDocid, AppSettingsFolderID, SourceDocument, 0, 0, FileTypeId, CreatedByUserId, ModifiedByUserId, tempPath + "\\SOLRIMEXCreateWorkSetDefaults.txt", DoucmentName, DoucmentName, DocumentDescription, DocumentDescription, false, 2u, strErr, strErr.MaxCapacity, ref TamperedValue))
+                                StringBuilder strWorkingFile = new StringBuilder(2048, 2048);
+                                int AttributeId = 0;
+                                if (PWWrappers.aaApi_CreateDocument(ref NewDocid, AppSettingsFolderID, SourceDocument, 0, 0, FileTypeId, CreatedByUserId, ModifiedByUserId, tempPath + "\\SOLRIMEXCreateWorkSetDefaults.txt", DocumentName, DocumentName, DocumentDescription, DocumentDescription, false, 2u, strWorkingFile, strWorkingFile.MaxCapacity, ref AttributeId))
                                 {
                                     GlobalVars.Log.Add(new Logger() { Type = Models.LogTypes.Message, BrushColor = Brushes.White, message = "Created SOLRIMEXCreateWorkSetDefaults.txt file, " + pWWsd.strPWWorkSpaceDir + strLocalSlash + "\\ApplicationSettings\\SOLRIMEXCreateWorkSetDefaults.txt" });
 
@@ -715,8 +715,8 @@ namespace ZenlaZa.ViewModels
                         {
                             for (int i = 0; i <= documentCount2 - 1; i++)
                             {
-                                string docName = PWWrappers.aaApi_GetDocumentStringProperty(21, i);
-                                int docid = PWWrappers.aaApi_GetDocumentNumericProperty(1, i);
+                                string docName = PWWrappers.aaApi_GetDocumentStringProperty((int)PWDocProperty.WSDM_VERSIONED_FILE_NAME, i);
+                                int docid = PWWrappers.aaApi_GetDocumentNumericProperty((int)PWDocProperty.DM_DOCNUM, i);
                                 if (docName.ToUpper() == "SetUpInfo.xml".ToUpper())
                                 {
                                     boolSetupInfoxmlExists = true;
@@ -875,11 +875,11 @@ namespace ZenlaZa.ViewModels
                                 int FileTypeId = PWWrappers.aaApi_GetFExtensionApplication(FileExtension);
                                 int CreatedByUserId = 0;
                                 int ModifiedByUserId = 0;
-                                string DoucmentName = "SetUpInfo.xml";
+                                string DocumentName = "SetUpInfo.xml";
                                 string DocumentDescription = null;
-                                StringBuilder strErr = new StringBuilder(2048, 2048);
-                                int TamperedValue = 0;
-                                if (PWWrappers.aaApi_CreateDocument(ref NewDocid, SyncDataFolderID, SourceDocument, 0, 0, FileTypeId, CreatedByUserId, ModifiedByUserId, tempPath + "\\SetUpInfo.xml", DoucmentName, DoucmentName, DocumentDescription, DocumentDescription, false, 2u, strErr, strErr.MaxCapacity, ref TamperedValue))
+                                StringBuilder strWorkingFile = new StringBuilder(2048, 2048);
+                                int AttributeId = 0;
+                                if (PWWrappers.aaApi_CreateDocument(ref NewDocid, SyncDataFolderID, SourceDocument, 0, 0, FileTypeId, CreatedByUserId, ModifiedByUserId, tempPath + "\\SetUpInfo.xml", DocumentName, DocumentName, DocumentDescription, DocumentDescription, false, 2u, strWorkingFile, strWorkingFile.MaxCapacity, ref AttributeId))
                                 {
                                     GlobalVars.Log.Add(new Logger() { Type = Models.LogTypes.Message, BrushColor = Brushes.White, message = "Created SetUpInfo.xml file, " + pWWsd.strPWWorkSpaceDir + strSyncDataSlash + "\\SetUpInfo.xml" });
 
@@ -921,7 +921,7 @@ namespace ZenlaZa.ViewModels
                             {
                                 for (int i = 0; i <= cfgDocumentCount - 1; i++)
                                 {
-                                    string docName = PWWrappers.aaApi_GetDocumentStringProperty(21, i);
+                                    string docName = PWWrappers.aaApi_GetDocumentStringProperty((int)PWDocProperty.WSDM_VERSIONED_FILE_NAME, i);
                                     if (docName.ToUpper() == strWorkSpaceName.ToUpper() + ".cfg".ToUpper())
                                     {
                                         boolWorkSpaceCFGExists = true;
@@ -952,11 +952,11 @@ namespace ZenlaZa.ViewModels
                                         int FileTypeId = PWWrappers.aaApi_GetFExtensionApplication(FileExtension);
                                         int CreatedByUserId = 0;
                                         int ModifiedByUserId = 0;
-                                        string DoucmentName = strWorkSpaceName + ".cfg";
+                                        string DocumentName = strWorkSpaceName + ".cfg";
                                         string DocumentDescription = null;
-                                        StringBuilder strErr = new StringBuilder(2048, 2048);
-                                        int TamperedValue = 0;
-                                        if (PWWrappers.aaApi_CreateDocument(ref NewDocid, WorkspaceParentFolderID, SourceDocument, 0, 0, FileTypeId, CreatedByUserId, ModifiedByUserId, tempPath + "\\" + strWorkSpaceName + ".cfg", DoucmentName, DoucmentName, DocumentDescription, DocumentDescription, false, 2u, strErr, strErr.MaxCapacity, ref TamperedValue))
+                                        StringBuilder strWorkingFile = new StringBuilder(2048, 2048);
+                                        int AttributeId = 0;
+                                        if (PWWrappers.aaApi_CreateDocument(ref NewDocid, WorkspaceParentFolderID, SourceDocument, 0, 0, FileTypeId, CreatedByUserId, ModifiedByUserId, tempPath + "\\" + strWorkSpaceName + ".cfg", DocumentName, DocumentName, DocumentDescription, DocumentDescription, false, 2u, strWorkingFile, strWorkingFile.MaxCapacity, ref AttributeId))
                                         {
                                             GlobalVars.Log.Add(new Logger() { Type = Models.LogTypes.Message, BrushColor = Brushes.White, message = "Created workspace cfg file, " + strWorkSpaceCFGLoc });
 
@@ -1008,10 +1008,10 @@ namespace ZenlaZa.ViewModels
                             }
 
 
-                            int newbuildingCSBID = addWorkSpaceBlock(strBlockName, pWWsd.strPWWorkSpaceDir, out int foundWorkSpaceCSB);
-                            if (newbuildingCSBID > -1)
+                            int preDefinedCSBID = addWorkSpaceBlock(strBlockName, pWWsd.strPWWorkSpaceDir, out int foundWorkSpaceCSB);
+                            if (preDefinedCSBID > -1)
                             {
-                                setupWorkAreaTemplates(pWWsd.strPWWorkSpaceDir, newbuildingCSBID, foundWorkSpaceCSB);
+                                setupWorkAreaTemplates(pWWsd.strPWWorkSpaceDir, preDefinedCSBID, foundWorkSpaceCSB);
                             }
 
 
@@ -1285,10 +1285,10 @@ namespace ZenlaZa.ViewModels
                             {
                                 if (!boolWorkSpaceRootExists)
                                 {
-                                    PWConstants.WorkspaceValueInfo testvar = default(PWConstants.WorkspaceValueInfo);
+                                    PWConstants.WorkspaceValueInfo emptyVarInfo = default(PWConstants.WorkspaceValueInfo);
                                     int MarsallSz = Marshal.SizeOf(typeof(PWConstants.WorkspaceValueInfo));
                                     IntPtr pVarInfo = Marshal.AllocHGlobal(MarsallSz);
-                                    Marshal.StructureToPtr(testvar, pVarInfo, false);
+                                    Marshal.StructureToPtr(emptyVarInfo, pVarInfo, false);
                                     uint udwDatasize = 0;
 
                                     bool boolWorkSpaceInfo;
@@ -1330,7 +1330,7 @@ namespace ZenlaZa.ViewModels
 
 
                 //Do it all over again for predefined CSBs
-                bool PreboolAlreadeExists = false;
+                bool boolPreDefinedExists = false;
                 IntPtr Prewb = PWWrappers.workspace_selectConfBlocksByLevel(PWConstants.eWorkspaceLevelType_t.GB___PRE_DEFINED_LEVEL_t);
                 int PreiCnt2 = PWWrappers.workspace_getItemCountInDataBuffer(Prewb);
                 if (PreiCnt2 > 0)
@@ -1342,7 +1342,7 @@ namespace ZenlaZa.ViewModels
                         int id = PWWrappers.workspace_getDataBufferNumericProperty(Prewb, PWConstants.CONFBLOCK_FIELD_t.ocfld_internalid, p);
                         if (blockName.ToUpper() == strBlockName.ToUpper())
                         {
-                            PreboolAlreadeExists = true;
+                            boolPreDefinedExists = true;
 
                             GlobalVars.Log.Add(new Logger() { Type = Models.LogTypes.Message, BrushColor = Brushes.White, message = strBlockName + "Predefined CSB already exists" });
 
@@ -1467,10 +1467,10 @@ namespace ZenlaZa.ViewModels
                             {
                                 if (!boolWorkSpaceRootExists)
                                 {
-                                    PWConstants.WorkspaceValueInfo testvar = default(PWConstants.WorkspaceValueInfo);
+                                    PWConstants.WorkspaceValueInfo emptyVarInfo = default(PWConstants.WorkspaceValueInfo);
                                     int MarsallSz = Marshal.SizeOf(typeof(PWConstants.WorkspaceValueInfo));
                                     IntPtr pVarInfo = Marshal.AllocHGlobal(MarsallSz);
-                                    Marshal.StructureToPtr(testvar, pVarInfo, false);
+                                    Marshal.StructureToPtr(emptyVarInfo, pVarInfo, false);
                                     uint udwDatasize = 0;
                                     bool boolWorkSpaceInfo;
                                     boolWorkSpaceInfo = PWWrappers.workspace_createVarStringValue(ref pVarInfo, ref udwDatasize, "$(_USTN_CONFIGURATION)" + strWorkSpaceFolder + "\\", PWConstants.eWorkspaceOperation_t.GB___EQUAL_t, PWConstants.eWorkspaceValue_t.GB___STRING_VALUE_t);
@@ -1510,14 +1510,14 @@ namespace ZenlaZa.ViewModels
 
 
 
-                if (PreboolAlreadeExists)
+                if (boolPreDefinedExists)
                 {
                     return blockid;
                 }
                 else
                 {
                     //create CSB
-                    bool bool2 = false;
+                    bool boolVarCreated = false;
                     bool boolProcessRtn = false;
                     int value = 0;
 
@@ -1530,10 +1530,10 @@ namespace ZenlaZa.ViewModels
                         GlobalVars.Log.Add(new Logger() { Type = Models.LogTypes.Message, BrushColor = Brushes.White, message = "Created Predefined " + strBlockName + " CSB" });
 
                         //create _USTN_CONFIGURATION
-                        PWConstants.WorkspaceValueInfo testvar = default(PWConstants.WorkspaceValueInfo);
+                        PWConstants.WorkspaceValueInfo emptyVarInfo = default(PWConstants.WorkspaceValueInfo);
                         int MarsallSz = Marshal.SizeOf(typeof(PWConstants.WorkspaceValueInfo));
                         IntPtr pVarInfo = Marshal.AllocHGlobal(MarsallSz);
-                        Marshal.StructureToPtr(testvar, pVarInfo, false);
+                        Marshal.StructureToPtr(emptyVarInfo, pVarInfo, false);
                         uint udwDatasize = 0;
                         bool boolWorkSpaceInfo;
                         boolWorkSpaceInfo = PWWrappers.workspace_createVarStringValue(ref pVarInfo, ref udwDatasize, strWorkSpaceFolderParent, PWConstants.eWorkspaceOperation_t.GB___EQUAL_t, PWConstants.eWorkspaceValue_t.GB___INT_VALUE_t);
@@ -1544,7 +1544,7 @@ namespace ZenlaZa.ViewModels
                             typeof(PWConstants.WorkspaceValueInfo));
 
                             int blId = 0;
-                            _var.valInt = (int)workSpaceFolderParentID;
+                            _var.valInt = workSpaceFolderParentID;
                             _var.valText = '\0';
                             Marshal.StructureToPtr(_var, pVarInfo, false);
                             uint wkspaceOp = 1u;
@@ -1552,12 +1552,12 @@ namespace ZenlaZa.ViewModels
                             bool boolCBV = PWWrappers.workspace_createConfBlockVar(value, wkspaceOp, "_USTN_CONFIGURATION", "", pVarInfo, udwDatasize, -3, ref blId);
                             if (boolCBV)
                             {
-                                bool2 = true;
+                                boolVarCreated = true;
                                 GlobalVars.Log.Add(new Logger() { Type = Models.LogTypes.Message, BrushColor = Brushes.White, message = "Created _USTN_CONFIGURATION variable in Predefined " + strBlockName + " CSB" });
                             }
                             else
                             {
-                                bool2 = false;
+                                boolVarCreated = false;
                                 string strErrMsg = PWWrappers.aaApi_GetLastErrorMessage() + ": " + PWWrappers.aaApi_GetLastErrorDetail();
                                 GlobalVars.Log.Add(new Logger() { Type = Models.LogTypes.Error, BrushColor = Brushes.Red, message = "Failed to create _USTN_CONFIGURATION variable in Predefined " + strBlockName + " CSB\n    " + strErrMsg });
                             }
@@ -1567,7 +1567,7 @@ namespace ZenlaZa.ViewModels
                         }
                         else
                         {
-                            bool2 = false;
+                            boolVarCreated = false;
                             string strErrMsg = PWWrappers.aaApi_GetLastErrorMessage() + ": " + PWWrappers.aaApi_GetLastErrorDetail();
                             GlobalVars.Log.Add(new Logger() { Type = Models.LogTypes.Error, BrushColor = Brushes.Red, message = "Failed to create _USTN_CONFIGURATION variable in Predefined " + strBlockName + " CSB\n    " + strErrMsg });
                         }
@@ -1576,15 +1576,15 @@ namespace ZenlaZa.ViewModels
                         //create _USTN_WORKSPACESROOT
                         if (strWorkSpaceFolder.ToUpper() != "WORKSPACES")
                         {
-                            if (bool2)
+                            if (boolVarCreated)
                             {
-                                bool2 = false;
+                                boolVarCreated = false;
                                 boolProcessRtn = false;
 
-                                PWConstants.WorkspaceValueInfo testvar2 = default(PWConstants.WorkspaceValueInfo);
+                                PWConstants.WorkspaceValueInfo emptyVarInfo2 = default(PWConstants.WorkspaceValueInfo);
                                 int MarsallSz2 = Marshal.SizeOf(typeof(PWConstants.WorkspaceValueInfo));
                                 IntPtr pVarInfo2 = Marshal.AllocHGlobal(MarsallSz2);
-                                Marshal.StructureToPtr(testvar2, pVarInfo2, false);
+                                Marshal.StructureToPtr(emptyVarInfo2, pVarInfo2, false);
                                 uint udwDatasize2 = 0;
                                 boolProcessRtn = PWWrappers.workspace_createVarStringValue(ref pVarInfo2, ref udwDatasize2, "$(_USTN_CONFIGURATION)" + strWorkSpaceFolder + "\\", PWConstants.eWorkspaceOperation_t.GB___EQUAL_t, PWConstants.eWorkspaceValue_t.GB___STRING_VALUE_t);
                                 if (boolProcessRtn == true)
@@ -1594,19 +1594,19 @@ namespace ZenlaZa.ViewModels
                                     bool boolCBV = PWWrappers.workspace_createConfBlockVar(value, intVarType, "_USTN_WORKSPACESROOT", "", pVarInfo2, udwDatasize2, -3, ref blId2);
                                     if (boolCBV)
                                     {
-                                        bool2 = true;
+                                        boolVarCreated = true;
                                         GlobalVars.Log.Add(new Logger() { Type = Models.LogTypes.Message, BrushColor = Brushes.White, message = "Created _USTN_WORKSPACESROOT variable in Predefined " + strBlockName + " CSB" });
                                     }
                                     else
                                     {
-                                        bool2 = false;
+                                        boolVarCreated = false;
                                         string strErrMsg = PWWrappers.aaApi_GetLastErrorMessage() + ": " + PWWrappers.aaApi_GetLastErrorDetail();
                                         GlobalVars.Log.Add(new Logger() { Type = Models.LogTypes.Error, BrushColor = Brushes.Red, message = "Failed to create _USTN_WORKSPACESROOT variable in Predefined " + strBlockName + " CSB\n    " + strErrMsg });
                                     }
                                 }
                                 else
                                 {
-                                    bool2 = false;
+                                    boolVarCreated = false;
                                     string strErrMsg = PWWrappers.aaApi_GetLastErrorMessage() + ": " + PWWrappers.aaApi_GetLastErrorDetail();
                                     GlobalVars.Log.Add(new Logger() { Type = Models.LogTypes.Error, BrushColor = Brushes.Red, message = "Failed to create _USTN_WORKSPACESROOT variable in Predefined " + strBlockName + " CSB\n    " + strErrMsg });
                                 }
@@ -1615,13 +1615,13 @@ namespace ZenlaZa.ViewModels
                         }
 
                         //create _USTN_WORKSPACENAME
-                        if (bool2)
+                        if (boolVarCreated)
                         {
-                            bool2 = false;
-                            PWConstants.WorkspaceValueInfo var2 = default(PWConstants.WorkspaceValueInfo);
+                            boolVarCreated = false;
+                            PWConstants.WorkspaceValueInfo emptyVarInfo3 = default(PWConstants.WorkspaceValueInfo);
                             int MarsallSz3 = Marshal.SizeOf(typeof(PWConstants.WorkspaceValueInfo));
                             pVarInfo = Marshal.AllocHGlobal(MarsallSz3);
-                            Marshal.StructureToPtr(var2, pVarInfo, false);
+                            Marshal.StructureToPtr(emptyVarInfo3, pVarInfo, false);
                             uint udwDatasize3 = 0;
 
                             boolWorkSpaceInfo = PWWrappers.workspace_createVarStringValue(ref pVarInfo, ref udwDatasize3, strWorkSpaceBase, PWConstants.eWorkspaceOperation_t.GB___EQUAL_t, PWConstants.eWorkspaceValue_t.GB___STRING_VALUE_t);
@@ -1633,12 +1633,12 @@ namespace ZenlaZa.ViewModels
                                 bool boolCBV = PWWrappers.workspace_createConfBlockVar(value, intVarType3, "_USTN_WORKSPACENAME", "NorleLor CONNECT v2 WorkSpace", pVarInfo, udwDatasize3, -3, ref blId3);
                                 if (boolCBV)
                                 {
-                                    bool2 = true;
+                                    boolVarCreated = true;
                                     GlobalVars.Log.Add(new Logger() { Type = Models.LogTypes.Message, BrushColor = Brushes.White, message = "Created _USTN_WORKSPACENAME variable in Predefined " + strBlockName + " CSB" });
                                 }
                                 else
                                 {
-                                    bool2 = false;
+                                    boolVarCreated = false;
                                     string strErrMsg = PWWrappers.aaApi_GetLastErrorMessage() + ": " + PWWrappers.aaApi_GetLastErrorDetail();
                                     GlobalVars.Log.Add(new Logger() { Type = Models.LogTypes.Error, BrushColor = Brushes.Red, message = "Failed to create _USTN_WORKSPACENAME variable in Predefined " + strBlockName + " CSB\n    " + strErrMsg });
 
@@ -1646,7 +1646,7 @@ namespace ZenlaZa.ViewModels
                             }
                             else
                             {
-                                bool2 = false;
+                                boolVarCreated = false;
                                 string strErrMsg = PWWrappers.aaApi_GetLastErrorMessage() + ": " + PWWrappers.aaApi_GetLastErrorDetail();
                                 GlobalVars.Log.Add(new Logger() { Type = Models.LogTypes.Error, BrushColor = Brushes.Red, message = "Failed to create _USTN_WORKSPACENAME variable in Predefined " + strBlockName + " CSB\n    " + strErrMsg });
                             }
@@ -1655,13 +1655,13 @@ namespace ZenlaZa.ViewModels
                     }
                     else
                     {
-                        bool2 = false;
+                        boolVarCreated = false;
                         string strErrMsg = PWWrappers.aaApi_GetLastErrorMessage() + ": " + PWWrappers.aaApi_GetLastErrorDetail();
                         GlobalVars.Log.Add(new Logger() { Type = Models.LogTypes.Error, BrushColor = Brushes.Red, message = "Failed to Create Predefined CSB " + strBlockName + "\n    " + strErrMsg });
                     }
 
 
-                    if (bool2)
+                    if (boolVarCreated)
                     {
                         return blockid;
                     }
@@ -1706,7 +1706,7 @@ namespace ZenlaZa.ViewModels
                             if (curFolderID > 0)
                             {
                                 //  Upgrade folder to workarea
-                                int libraryID = PWWrappers.aaApi_SelectProject((int)curFolderID);
+                                PWWrappers.aaApi_SelectProject(curFolderID);
                                 int folderType = PWWrappers.aaApi_GetProjectNumericProperty(9, 0);
                                 if (folderType == 0)
                                 {
@@ -1723,11 +1723,11 @@ namespace ZenlaZa.ViewModels
                                     PWWrappers.AADMSPROJITEM uProjRecord;
                                     uProjRecord = default(PWWrappers.AADMSPROJITEM);
                                     uProjRecord.ulFlags = (uint)UpdateOption;
-                                    uProjRecord.lProjectId = (int)curFolderID;
-                                    uProjRecord.lEnvironmentId = (int)envID;
-                                    uProjRecord.lStorageId = (int)storageid;
+                                    uProjRecord.lProjectId = curFolderID;
+                                    uProjRecord.lEnvironmentId = envID;
+                                    uProjRecord.lStorageId = storageid;
                                     uProjRecord.lTypeId = 2;
-                                    uProjRecord.lWorkspaceProfileId = (int)workspaceProfileId;
+                                    uProjRecord.lWorkspaceProfileId = workspaceProfileId;
 
                                     int MarsallSz = Marshal.SizeOf(typeof(PWWrappers.AADMSPROJITEM));
                                     IntPtr pProj = Marshal.AllocHGlobal(MarsallSz);
@@ -1767,7 +1767,7 @@ namespace ZenlaZa.ViewModels
                                 bool boolSetPreDefExists = false;
                                 bool boolSetWorkSpaceExists = false;
                                 Guid keyguid = new Guid();
-                                int iProjId = (int)curFolderID;
+                                int iProjId = curFolderID;
                                 IntPtr rownamesrslt = PWWrappers.workspace_selectDmsAssocObjectByID(PWConstants.eWorkspaceAssocObjectType_t.ocWorkArea_t, ref keyguid, iProjId);
                                 int iCntroutrows = PWWrappers.workspace_getItemCountInDataBuffer(rownamesrslt);
                                 int DMSAssocObjId = 0;
@@ -1785,8 +1785,8 @@ namespace ZenlaZa.ViewModels
                                     {
                                         string blockName = PWWrappers.workspace_getDataBufferStringProperty(rownames, PWConstants.CONFBLOCK_FIELD_t.ocfld_name, p);
                                         int id = PWWrappers.workspace_getDataBufferNumericProperty(rownames, PWConstants.CONFBLOCK_FIELD_t.ocfld_internalid, p);
-                                        int aswsObjlevel = PWWrappers.workspace_getDataBufferNumericProperty(rownames, PWConstants.CONFBLOCK_FIELD_t.ocfld_level, p);
-                                        if (aswsObjlevel == (int)PWConstants.eWorkspaceLevelType_t.GB___PRE_DEFINED_LEVEL_t)
+                                        int blockLevel = PWWrappers.workspace_getDataBufferNumericProperty(rownames, PWConstants.CONFBLOCK_FIELD_t.ocfld_level, p);
+                                        if (blockLevel == (int)PWConstants.eWorkspaceLevelType_t.GB___PRE_DEFINED_LEVEL_t)
                                         {
                                             numPredCSBsAss = numPredCSBsAss + 1;
                                             if (id == CSBID)
@@ -1794,7 +1794,7 @@ namespace ZenlaZa.ViewModels
                                                 boolSetPreDefExists = true;
                                             }
                                         }
-                                        else if (aswsObjlevel == (int)PWConstants.eWorkspaceLevelType_t.GB___WORKSPACE_LEVEL_t)
+                                        else if (blockLevel == (int)PWConstants.eWorkspaceLevelType_t.GB___WORKSPACE_LEVEL_t)
                                         {
                                             if (id == olderWorkSpaceCSBID)
                                             {
@@ -1834,12 +1834,12 @@ namespace ZenlaZa.ViewModels
                                 else
                                 {
                                     //assign predefined CSB
-                                    int selectrslt = PWWrappers.aaApi_SelectProject((int)curFolderID);
+                                    int selectrslt = PWWrappers.aaApi_SelectProject(curFolderID);
                                     if (selectrslt == 1)
                                     {
                                         string strProjectName = PWWrappers.aaApi_GetProjectStringProperty(25, 0);
                                         Guid keyguid2 = new Guid();
-                                        int iProjId2 = (int)curFolderID;
+                                        int iProjId2 = curFolderID;
                                         IntPtr rownamesrslt2 = PWWrappers.workspace_selectDmsAssocObjectByID(PWConstants.eWorkspaceAssocObjectType_t.ocWorkArea_t, ref keyguid2, iProjId2);
                                         int iCntroutrows2 = PWWrappers.workspace_getItemCountInDataBuffer(rownamesrslt2);
                                         int DMSAssocObjId2 = 0;

@@ -42,10 +42,6 @@ namespace ZenlaZa.ViewModels
         // fields
         private PropertyChangedEventHandler _subpropertyChangedEventHandler;
 
-        // document properties used when reading the sync folder contents
-        private const int DocPropertyId = 1;
-        private const int DocPropertyFileName = 21;
-
         // FIELDS - found in the registry, loaded in a generic dump, access from the LVM
         // ORDXX
         private bool ORDXXInstalled = false;
@@ -111,11 +107,11 @@ namespace ZenlaZa.ViewModels
                     // do something to the subtabs event as well
                     if (e.NewItems[0] is LocalNetworkTabViewModel)
                     {
-                        ((e.NewItems[0] as LocalNetworkTabViewModel).SubTabs).CollectionChanged += _SubTabs_Collectionchanged;
+                        ((e.NewItems[0] as LocalNetworkTabViewModel).SubTabs).CollectionChanged += _SubTabs_CollectionChanged;
                     }
                     if (e.NewItems[0] is PWTabViewModel)
                     {
-                        ((e.NewItems[0] as PWTabViewModel).PWWorkSpaces).CollectionChanged += _SubTabs_Collectionchanged;
+                        ((e.NewItems[0] as PWTabViewModel).PWWorkSpaces).CollectionChanged += _SubTabs_CollectionChanged;
                     }
                     OnPropertyChanged("canNext");
                     break;
@@ -131,7 +127,7 @@ namespace ZenlaZa.ViewModels
             }
         }
 
-        private void _SubTabs_Collectionchanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+        private void _SubTabs_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
             switch (e.Action)
             {
@@ -145,7 +141,7 @@ namespace ZenlaZa.ViewModels
                     // do something to the subtabs event as well
                     if (e.NewItems[0] is PWWorkSpace)
                     {
-                        ((e.NewItems[0] as PWWorkSpace).WorkSpaceDirs).CollectionChanged += _SubSubTabs_Collectionchanged;
+                        ((e.NewItems[0] as PWWorkSpace).WorkSpaceDirs).CollectionChanged += _SubSubTabs_CollectionChanged;
                         foreach (INotifyPropertyChanged NPC in (e.NewItems[0] as PWWorkSpace).WorkSpaceDirs)
                         {
                             NPC.PropertyChanged += _subpropertyChangedEventHandler;
@@ -168,7 +164,7 @@ namespace ZenlaZa.ViewModels
             }
         }
 
-        private void _SubSubTabs_Collectionchanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+        private void _SubSubTabs_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
             switch (e.Action)
             {
@@ -325,7 +321,7 @@ namespace ZenlaZa.ViewModels
 
         public string getCurCustomConfig(string configDir)
         {
-            string foundWorksetName = "";
+            string foundCustomConfig = "";
             if (File.Exists(configDir + "Configurationsetup.cfg"))
             {
                 // so we found a configsetup
@@ -353,7 +349,7 @@ namespace ZenlaZa.ViewModels
                                     strData = strData.TrimStart('=').Trim();
 
                                     //ok so now we have a /cfg/ cfgloaded setting
-                                    foundWorksetName = strData;
+                                    foundCustomConfig = strData;
                                 }
 
                             }
@@ -367,7 +363,7 @@ namespace ZenlaZa.ViewModels
                 }
             }
             // so if we dont find it, we return empty space
-            return foundWorksetName;
+            return foundCustomConfig;
         }
 
         public void getWorkSpaceLocations()
@@ -457,15 +453,15 @@ namespace ZenlaZa.ViewModels
                                     //else we need to create a new entire thing
                                     // first we need to login to that DS,so get the dshandle from there on after
                                     bool loggedIn = false;
-                                    bool getAdmin = false;
+                                    bool isNonAdmin = false;
 
-                                    loggedIn = GlobalMethods.logintoPWDS(IntPtr.Zero, dataSourceName, out getAdmin);
+                                    loggedIn = GlobalMethods.logintoPWDS(IntPtr.Zero, dataSourceName, out isNonAdmin);
                                     if (loggedIn)
                                     {
-                                        foundWorkSpace = new PWWorkSpace(getAdmin);
+                                        foundWorkSpace = new PWWorkSpace(isNonAdmin);
                                         foundWorkSpace.DSHandle = ODOTPWWrappers.PWWrappers.aaApi_GetActiveDatasource();
                                         newDir.DSHandle = foundWorkSpace.DSHandle;
-                                        newDir.boolEnableDontConfigure = !getAdmin;
+                                        newDir.boolEnableDontConfigure = !isNonAdmin;
 
                                         StringBuilder sbName = new StringBuilder(1024);
                                         int size = 1024;
@@ -493,7 +489,7 @@ namespace ZenlaZa.ViewModels
                                 // however, now import the project -Sync folder and set it up for the new dir
 
                                 // so get the projhandle by new name and set the workspace path
-                                IntPtr selectedProject = ODOTPWWrappers.PWWrappers.aaApi_ActivateDatasourceByHandle(foundWorkSpace.DSHandle);
+                                IntPtr activatedDS = ODOTPWWrappers.PWWrappers.aaApi_ActivateDatasourceByHandle(foundWorkSpace.DSHandle);
                                 string wsPath = newLine.ToUpper().Replace(@"PW:\\" + dataSourceName.ToUpper() + @"\DOCUMENTS\", "");
 
                                 int projectID = ODOTPWWrappers.PWWrappers.aaApi_GetProjectIdByNamePath(wsPath);
@@ -533,13 +529,13 @@ namespace ZenlaZa.ViewModels
                                             {
                                                 // get the docstring of each and if setupinfo.xml, we copycout, read that and enter our  dirs, add to workspace, done. can move one if you will
 
-                                                string filename = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentStringProperty(DocPropertyFileName, i);
+                                                string filename = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentStringProperty((int)ODOTPWWrappers.PWDocProperty.WSDM_VERSIONED_FILE_NAME, i);
 
                                                 if (filename.ToUpper() == @"SetUpInfo.xml".ToUpper())
                                                 {
                                                     //import the file into memory
                                                     settingsFound = true;
-                                                    int docID = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentNumericProperty(DocPropertyId, i);
+                                                    int docID = ODOTPWWrappers.PWWrappers.aaApi_GetDocumentNumericProperty((int)ODOTPWWrappers.PWDocProperty.DM_DOCNUM, i);
 
                                                     StringBuilder sbTempFile = new StringBuilder(1024);
                                                     bool loaded = ODOTPWWrappers.PWWrappers.aaApi_CopyOutDocument(projectID, docID, null, sbTempFile, 1024);
