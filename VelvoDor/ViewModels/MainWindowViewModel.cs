@@ -287,31 +287,31 @@ namespace VelvoDor.ViewModels
         {
             Mouse.OverrideCursor = Cursors.Wait;
             bool haveerror = false;
-            bool cr = Updateto11();
-            if (!cr) { haveerror=true; }
+            bool renameDone = Updateto11();
+            if (!renameDone) { haveerror=true; }
             if (!haveerror)
             {
                 taskData newData = getDeepDataCopy();
                 if (GlobalVars.runas == runasTypes.Install)
                 {
-                    bool cr1 = installFiles(newData);
-                    if (!cr1) { haveerror = true; }
+                    bool filesDone = installFiles(newData);
+                    if (!filesDone) { haveerror = true; }
                     if (!haveerror)
                     {
-                        bool cr2 = addInstallKeys(newData);
-                        if (!cr2) { haveerror = true; }
+                        bool keysDone = addInstallKeys(newData);
+                        if (!keysDone) { haveerror = true; }
                         if (!haveerror)
                         {
-                            bool cr3 = setupGA(newData);
+                            setupGA(newData);
                         }
                     }
                 }else
                 {
-                    bool cr1 = installFiles(newData);
-                    if (!cr1) { haveerror = true; }
+                    bool filesDone = installFiles(newData);
+                    if (!filesDone) { haveerror = true; }
                     if (!haveerror)
                     {
-                        bool cr3 = setupGA(newData);
+                        setupGA(newData);
                     }
                 }
             } else
@@ -349,13 +349,13 @@ namespace VelvoDor.ViewModels
         public void UpdateCommandMethod()
         {
             Mouse.OverrideCursor = Cursors.Wait;
-            bool cr = Updateto11();
+            bool renameDone = Updateto11();
             taskData newData = getDeepDataCopy();
-            Boolean haveerror = !cr;
-            bool cr1 = installFiles(newData);
-            if (!cr1) { haveerror = true; }
-            bool cr2 = addInstallKeys(newData);
-            if (!cr2) { haveerror = true; }
+            Boolean haveerror = !renameDone;
+            bool filesDone = installFiles(newData);
+            if (!filesDone) { haveerror = true; }
+            bool keysDone = addInstallKeys(newData);
+            if (!keysDone) { haveerror = true; }
             saveLog();
             if (this.curPage + 1 <= this.PageOrder.Count() - 1)
             {
@@ -629,10 +629,10 @@ namespace VelvoDor.ViewModels
             try
             {
                 using RegistryKey localKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
-                using RegistryKey regKeyAUOut = localKey.CreateSubKey(GlobalVars.regkeyLoc2);
-                regKeyAUOut.SetValue("installDir", curData.strInstallDir);
-                regKeyAUOut.SetValue("WorkSpacesSyncDataLocations", GlobalVars.strProgramData + "WorkSpacesSyncDataLocations.txt");
-                regKeyAUOut.Close();
+                using RegistryKey regKeyProduct = localKey.CreateSubKey(GlobalVars.regkeyLoc2);
+                regKeyProduct.SetValue("installDir", curData.strInstallDir);
+                regKeyProduct.SetValue("WorkSpacesSyncDataLocations", GlobalVars.strProgramData + "WorkSpacesSyncDataLocations.txt");
+                regKeyProduct.Close();
                 localKey.Close();
                 GlobalVars.Log.Add(new Logger { Type = LogTypes.Message, BrushColor = Brushes.White, message = "Created Registry keys and values for product" });
             } catch (Exception ex)
@@ -640,18 +640,18 @@ namespace VelvoDor.ViewModels
                 GlobalVars.Log.Add(new Logger { Type = LogTypes.Error, BrushColor = Brushes.Red, message = "Failed to create registry keys and values for product, \n    " + ex.Message.ToString() });
                 return false;
             }
-            //Added for x86 keys
+            //x86 keys
             try
             {
-                using (RegistryKey Hive = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Uninstall", true))
+                using (RegistryKey regKeyUninstall = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Uninstall", true))
                 {
                     try
                     {
                         RegistryKey regkey = null;
                         try
                         {
-                            var fillSubkey = @"{" + GlobalVars.ProgramGuid + "}";
-                            regkey = Hive.OpenSubKey(fillSubkey, true) ?? Hive.CreateSubKey(fillSubkey);
+                            var guidSubkey = @"{" + GlobalVars.ProgramGuid + "}";
+                            regkey = regKeyUninstall.OpenSubKey(guidSubkey, true) ?? regKeyUninstall.CreateSubKey(guidSubkey);
                             var icon = "\"" + curData.strInstallDir.Replace("/", "\\\\") + "VelvoDor.exe\"";
                             GlobalMethods.copyInstaller(curData.strInstallDir);
                             regkey.SetValue("DisplayName", "OHDOTCEv02_WorkSpaceTools");
@@ -817,12 +817,12 @@ namespace VelvoDor.ViewModels
                         {
                             if (regKeyV != null)
                             {
-                                String gv1 = regKeyV.GetValue("installDir")?.ToString();
-                                String gv2 = regKeyV.GetValue("WorkSpacesSyncDataLocations")?.ToString();
-                                RegistryKey regKeyAUOutNew = regKeyConnect.CreateSubKey(GlobalVars.regKey11Name);
-                                regKeyAUOutNew.SetValue("installDir", gv1.Replace("OHDOTCEv02_AdminTools", "OHDOTCEv02_WorkSpaceTools"));
-                                regKeyAUOutNew.SetValue("WorkSpacesSyncDataLocations", gv2.Replace("OHDOTCEv02_AdminTools", "OHDOTCEv02_WorkSpaceTools"));
-                                regKeyAUOutNew.Close();
+                                String oldInstallDir = regKeyV.GetValue("installDir")?.ToString();
+                                String oldSyncDataLocations = regKeyV.GetValue("WorkSpacesSyncDataLocations")?.ToString();
+                                RegistryKey regKeyProductNew = regKeyConnect.CreateSubKey(GlobalVars.regKey11Name);
+                                regKeyProductNew.SetValue("installDir", oldInstallDir.Replace("OHDOTCEv02_AdminTools", "OHDOTCEv02_WorkSpaceTools"));
+                                regKeyProductNew.SetValue("WorkSpacesSyncDataLocations", oldSyncDataLocations.Replace("OHDOTCEv02_AdminTools", "OHDOTCEv02_WorkSpaceTools"));
+                                regKeyProductNew.Close();
                                 regKeyV.Close();
                                 regKeyConnect.DeleteSubKeyTree(GlobalVars.regKeyOrgName);
                                 GlobalVars.Log.Add(new Logger { Type = LogTypes.Message, BrushColor = Brushes.White, message = "Renamed Registry key from " + GlobalVars.regKeyOrgName + " to " + GlobalVars.regKey11Name });
@@ -840,17 +840,17 @@ namespace VelvoDor.ViewModels
             }
             try
             {
-                using (RegistryKey Hive = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Uninstall", true))
+                using (RegistryKey regKeyUninstall = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Uninstall", true))
                 {
-                    if (Hive == null)
+                    if (regKeyUninstall == null)
                     {
                         GlobalVars.Log.Add(new Logger { Type = LogTypes.Error, BrushColor = Brushes.Red, message = "Failed to find Local Machine Registry Key, " + @"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Uninstall" });
                         return false;
                     }
                     try
                     {
-                        var fillSubkey = @"{" + GlobalVars.ProgramGuid + "}";
-                        using (RegistryKey regkey = Hive.OpenSubKey(fillSubkey, true))
+                        var guidSubkey = @"{" + GlobalVars.ProgramGuid + "}";
+                        using (RegistryKey regkey = regKeyUninstall.OpenSubKey(guidSubkey, true))
                         {
                             if (regkey == null)
                             {
@@ -993,13 +993,13 @@ namespace VelvoDor.ViewModels
             {
                 RegistryKey localKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
                 RegistryKey regKeyOH = localKey.OpenSubKey(@"SOFTWARE\NorleLor\CADD\Connect");
-                int numofsss = 0;
+                int numOtherPrograms = 0;
                 foreach (String subkey in regKeyOH.GetSubKeyNames())
                 {
-                    if (subkey != GlobalVars.regKey11Name) numofsss = numofsss + 1;
+                    if (subkey != GlobalVars.regKey11Name) numOtherPrograms = numOtherPrograms + 1;
                 }
                 regKeyOH.Close();
-                if (numofsss > 0)
+                if (numOtherPrograms > 0)
                 {
                     try
                     {
@@ -1057,8 +1057,7 @@ namespace VelvoDor.ViewModels
             {
                 GlobalVars.Log.Add(new Logger { Type = LogTypes.Error, BrushColor = Brushes.Red, message = "Failed to remove folder, " + GlobalVars.strProgramData + "\n    " + ex.Message.ToString() });
             }
-            bool finished = true;
-            return finished;
+            return true;
         }
         public static Boolean removeregKeys()
         {
