@@ -8,11 +8,11 @@ using ZenlaZa.Models;
 
 namespace SuiteTests
 {
-    /// <summary>
-    /// ZenlaZa: reading the folders of an IIS-style directory listing (the work-area templates of Setup/Update)
-    /// </summary>
     public class ZenlaZaTests
     {
+        /// <summary>
+        /// Reading the folders of an IIS-style directory listing (the work-area templates of Setup/Update)
+        /// </summary>
         [Fact]
         public void GetHtmlFolders_ListsOnlyTheFoldersOfAnIisListing_AndNullWhenUnreadable()
         {
