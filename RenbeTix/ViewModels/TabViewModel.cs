@@ -669,13 +669,13 @@ namespace RenbeTix.ViewModels
 
             if (TabType == TabTypes.PWExplorer)
             {
-                Logger _wsname = new Logger();
+                Logger _startlog = new Logger();
                 {
-                    _wsname.Type = LogTypes.Message;
-                    _wsname.BrushColor = Brushes.White;
-                    _wsname.message = "Initial Download Process started - " + strPWDSDisplayName + " (" + strPWDSName + ") : " + WorkSpaceDirectory;
+                    _startlog.Type = LogTypes.Message;
+                    _startlog.BrushColor = Brushes.White;
+                    _startlog.message = "Initial Download Process started - " + strPWDSDisplayName + " (" + strPWDSName + ") : " + WorkSpaceDirectory;
                 }
-                AddEntrytoLog(_wsname);
+                AddEntrytoLog(_startlog);
                 UpdateProgressBar("Initial Download Process Started for " + strPWDSName + ": " + WorkSpaceDirectory + "...");
             }
             else if (TabType == TabTypes.Local_Network)
@@ -732,13 +732,13 @@ namespace RenbeTix.ViewModels
 
             if (TabType == TabTypes.PWExplorer)
             {
-                Logger _wsname = new Logger();
+                Logger _startlog = new Logger();
                 {
-                    _wsname.Type = LogTypes.Message;
-                    _wsname.BrushColor = Brushes.White;
-                    _wsname.message = "Preview Process started - " + strPWDSDisplayName + " (" + strPWDSName + ") : " + WorkSpaceDirectory;
+                    _startlog.Type = LogTypes.Message;
+                    _startlog.BrushColor = Brushes.White;
+                    _startlog.message = "Preview Process started - " + strPWDSDisplayName + " (" + strPWDSName + ") : " + WorkSpaceDirectory;
                 }
-                AddEntrytoLog(_wsname);
+                AddEntrytoLog(_startlog);
                 UpdateProgressBar("Preview Process Started for " + strPWDSName + ": " + WorkSpaceDirectory + "...");
             }
             else if (TabType == TabTypes.Local_Network)
@@ -799,13 +799,13 @@ namespace RenbeTix.ViewModels
             
             if (TabType == TabTypes.PWExplorer)
             {
-                Logger _wsname = new Logger();
+                Logger _startlog = new Logger();
                 {
-                    _wsname.Type = LogTypes.Message;
-                    _wsname.BrushColor = Brushes.White;
-                    _wsname.message = "Sync Process started - " + strPWDSDisplayName + " (" + strPWDSName + ") : " + WorkSpaceDirectory;
+                    _startlog.Type = LogTypes.Message;
+                    _startlog.BrushColor = Brushes.White;
+                    _startlog.message = "Sync Process started - " + strPWDSDisplayName + " (" + strPWDSName + ") : " + WorkSpaceDirectory;
                 }
-                AddEntrytoLog(_wsname);
+                AddEntrytoLog(_startlog);
                 UpdateProgressBar("Sync Process Started for " + strPWDSName + ": " + WorkSpaceDirectory + "...");
             }
             else if (TabType == TabTypes.Local_Network)
@@ -2734,7 +2734,7 @@ namespace RenbeTix.ViewModels
 
         public ObservableCollection<Item> getFTPChanges(Dictionary<string, Item> prevFTPData, Dictionary<string, Item> curFTPData)
         {
-            ObservableCollection<Item> _tp = new ObservableCollection<Item>();
+            ObservableCollection<Item> _changes = new ObservableCollection<Item>();
             try
             {
                 foreach (var curItem in curFTPData)
@@ -2772,7 +2772,7 @@ namespace RenbeTix.ViewModels
                                 _curChanged.CurSize = curItem.Value.fileSize;
                                 _curChanged.CurCivilVersion = curItem.Value.CivilVersion;
 
-                                _tp.Add(_curChanged);
+                                _changes.Add(_curChanged);
                             }
                             else
                             {
@@ -2801,7 +2801,7 @@ namespace RenbeTix.ViewModels
                         _curChanged.CurSize = curItem.Value.fileSize;
                         _curChanged.CurCivilVersion = curItem.Value.CivilVersion;
 
-                        _tp.Add(_curChanged);
+                        _changes.Add(_curChanged);
                     }
                 }
 
@@ -2833,7 +2833,7 @@ namespace RenbeTix.ViewModels
                         _curChanged.CurSize = "";
                         _curChanged.CurCivilVersion = new Models.Version();
 
-                        _tp.Add(_curChanged);
+                        _changes.Add(_curChanged);
                     }
                 }
                 AddEntrytoLog(new Logger()
@@ -2842,7 +2842,7 @@ namespace RenbeTix.ViewModels
                     BrushColor = Brushes.White,
                     message = "    Got FTP Changes"
                 });
-                return _tp;
+                return _changes;
             }
             catch (Exception _ex)
             {
@@ -2852,14 +2852,14 @@ namespace RenbeTix.ViewModels
                     BrushColor = Brushes.Red,
                     message = "    Failed to get FTP Changes, Unforseen error: " + _ex.Message.ToString()
                 });
-                return _tp;
+                return _changes;
             }
 
         }
 
         public ObservableCollection<Item> getLocalChanges(Dictionary<string, Item> prevLocalData, Dictionary<string, Item> curLocalData)
         {
-            ObservableCollection<Item> _tp = new ObservableCollection<Item>();
+            ObservableCollection<Item> _changes = new ObservableCollection<Item>();
             try
             {
                 foreach (var curItem in curLocalData)
@@ -2897,7 +2897,7 @@ namespace RenbeTix.ViewModels
                                 _curChanged.CurSize = curItem.Value.fileSize;
                                 _curChanged.CurCivilVersion = curItem.Value.CivilVersion;
 
-                                _tp.Add(_curChanged);
+                                _changes.Add(_curChanged);
                             }
                             else
                             {
@@ -2926,7 +2926,7 @@ namespace RenbeTix.ViewModels
                         _curChanged.CurSize = curItem.Value.fileSize;
                         _curChanged.CurCivilVersion = curItem.Value.CivilVersion;
 
-                        _tp.Add(_curChanged);
+                        _changes.Add(_curChanged);
                     }
                 }
 
@@ -2958,7 +2958,7 @@ namespace RenbeTix.ViewModels
                         _curChanged.CurSize = "";
                         _curChanged.CurCivilVersion = new Models.Version();
 
-                        _tp.Add(_curChanged);
+                        _changes.Add(_curChanged);
                     }
                 }
                 AddEntrytoLog(new Logger()
@@ -2967,7 +2967,7 @@ namespace RenbeTix.ViewModels
                     BrushColor = Brushes.White,
                     message = "    Got WorkSpace Changes"
                 });
-                return _tp;
+                return _changes;
             }
             catch (Exception _ex)
             {
@@ -2977,7 +2977,7 @@ namespace RenbeTix.ViewModels
                     BrushColor = Brushes.Red,
                     message = "    Failed to get WorkSpace Changes: " + _ex.Message.ToString()
                 });
-                return _tp;
+                return _changes;
             }
 
         }
@@ -3052,7 +3052,7 @@ namespace RenbeTix.ViewModels
 
             foreach (var changedItem in LocalChanges)
             {
-                string _localPath = "";
+                string _ftpPath = "";
                 string _tempPath = Path.GetTempPath();
                 if (changedItem.ItemType == ItemTypes.File)
                 {
@@ -3068,8 +3068,8 @@ namespace RenbeTix.ViewModels
                                 //check for same version
                                 if (changedItem.PrevCivilVersion.DisplayVersion == _curFTPDataItem.CivilVersion.DisplayVersion)
                                 {
-                                    _localPath = GlobalVars.FTPWorkSpaceLoc + changedItem.RelativePath;
-                                    _localPath = _localPath.Replace('\\', '/');
+                                    _ftpPath = GlobalVars.FTPWorkSpaceLoc + changedItem.RelativePath;
+                                    _ftpPath = _ftpPath.Replace('\\', '/');
                                 }
                                 else
                                 {
@@ -3081,7 +3081,7 @@ namespace RenbeTix.ViewModels
                                     var _finditem = downGradeVersionFiles?.FirstOrDefault(z => z.FileName.ToUpper() == (changedItem.PrevCivilVersion.DisplayVersion + "_" + changedItem.FileName).ToUpper());
                                     if (_finditem != null)
                                     {
-                                        _localPath = foundversioned_relative_loc;
+                                        _ftpPath = foundversioned_relative_loc;
                                     }
                                     else
                                     {
@@ -3091,13 +3091,13 @@ namespace RenbeTix.ViewModels
 
 
 
-                                if (_localPath != "")
+                                if (_ftpPath != "")
                                 {
                                     try
                                     {
                                         using (var client = new WebClient())
                                         {
-                                            client.DownloadFile(GlobalVars.FTPWebPrefix + GlobalVars.FTPDomain + _localPath, _localDownloadPath);
+                                            client.DownloadFile(GlobalVars.FTPWebPrefix + GlobalVars.FTPDomain + _ftpPath, _localDownloadPath);
                                         }
 
                                         Logger _fileadd;
@@ -3245,7 +3245,7 @@ namespace RenbeTix.ViewModels
 
             foreach (var changedItem in LocalChanges)
             {
-                string _localPath = "";
+                string _ftpPath = "";
                 string _localDownloadPath = passedData.WorkSpaceDirectory + changedItem.RelativePath;
                 if (changedItem.ItemType == ItemTypes.File)
                 {
@@ -3260,8 +3260,8 @@ namespace RenbeTix.ViewModels
                                 //check for same version
                                 if (changedItem.PrevCivilVersion.DisplayVersion == _curFTPDataItem.CivilVersion.DisplayVersion)
                                 {
-                                    _localPath = GlobalVars.FTPWorkSpaceLoc + changedItem.RelativePath;
-                                    _localPath = _localPath.Replace('\\', '/');
+                                    _ftpPath = GlobalVars.FTPWorkSpaceLoc + changedItem.RelativePath;
+                                    _ftpPath = _ftpPath.Replace('\\', '/');
                                 }
                                 else
                                 {
@@ -3273,7 +3273,7 @@ namespace RenbeTix.ViewModels
                                     var _finditem = downGradeVersionFiles?.FirstOrDefault(z => z.FileName.ToUpper() == (changedItem.PrevCivilVersion.DisplayVersion + "_" + changedItem.FileName).ToUpper());
                                     if (_finditem != null)
                                     {
-                                        _localPath = foundversioned_relative_loc;
+                                        _ftpPath = foundversioned_relative_loc;
                                     }
                                     else
                                     {
@@ -3283,13 +3283,13 @@ namespace RenbeTix.ViewModels
 
 
 
-                                if (_localPath != "")
+                                if (_ftpPath != "")
                                 {
                                     try
                                     {
                                         using (var client = new WebClient())
                                         {
-                                            client.DownloadFile(GlobalVars.FTPWebPrefix + GlobalVars.FTPDomain + _localPath, _localDownloadPath);
+                                            client.DownloadFile(GlobalVars.FTPWebPrefix + GlobalVars.FTPDomain + _ftpPath, _localDownloadPath);
                                         }
 
                                         prevLocalData[changedItem.RelativePath].ModDate = File.GetLastWriteTimeUtc(_localDownloadPath).ToString();
@@ -3426,7 +3426,7 @@ namespace RenbeTix.ViewModels
 
             foreach (var changedItem in FTPChanges)
             {
-                string _localPath = "";
+                string _ftpPath = "";
 
                 string _tempPath = Path.GetTempPath();
                 _tempPath += changedItem.FileName;
@@ -3495,14 +3495,14 @@ namespace RenbeTix.ViewModels
                         {
                             if (GlobalVars.useHTTPS)
                             {
-                                _localPath = GlobalVars.FTPWorkSpaceLoc + changedItem.RelativePath;
-                                _localPath = _localPath.Replace('\\', '/');
+                                _ftpPath = GlobalVars.FTPWorkSpaceLoc + changedItem.RelativePath;
+                                _ftpPath = _ftpPath.Replace('\\', '/');
 
                                 try
                                 {
                                     using (var client = new WebClient())
                                     {
-                                        client.DownloadFile(GlobalVars.FTPWebPrefix + GlobalVars.FTPDomain + _localPath, _tempPath);
+                                        client.DownloadFile(GlobalVars.FTPWebPrefix + GlobalVars.FTPDomain + _ftpPath, _tempPath);
                                     }
 
                                     Logger _fileadd;
@@ -4007,7 +4007,7 @@ namespace RenbeTix.ViewModels
 
             foreach (var changedItem in FTPChanges)
             {
-                string _localPath = "";
+                string _ftpPath = "";
                 string _localDownloadPath = passedData.WorkSpaceDirectory + changedItem.RelativePath;
                 if (changedItem.ItemType == ItemTypes.File)
                 {
@@ -4073,13 +4073,13 @@ namespace RenbeTix.ViewModels
                         {
                             if (GlobalVars.useHTTPS)
                             {
-                                _localPath = GlobalVars.FTPWorkSpaceLoc + changedItem.RelativePath;
-                                _localPath = _localPath.Replace('\\', '/');
+                                _ftpPath = GlobalVars.FTPWorkSpaceLoc + changedItem.RelativePath;
+                                _ftpPath = _ftpPath.Replace('\\', '/');
                                 try
                                 {
                                     using (var client = new WebClient())
                                     {
-                                        client.DownloadFile(GlobalVars.FTPWebPrefix + GlobalVars.FTPDomain + _localPath, _localDownloadPath);
+                                        client.DownloadFile(GlobalVars.FTPWebPrefix + GlobalVars.FTPDomain + _ftpPath, _localDownloadPath);
                                     }
 
                                     Item _ItemtoModify = curFTPData[changedItem.RelativePath];
@@ -4583,9 +4583,9 @@ namespace RenbeTix.ViewModels
                     }
                 }
                 Logger _curlogentry;
-                int _m;
-                string _metd, _sizee;
-                bool _suc = GlobalMethods.importdoctoPW(passedData.WorkSpaceSyncPWFolderID, _tmppath + "FTPFileSyncMetadata.txt", out _m, out _metd, out _sizee, out _curlogentry);
+                int _docid;
+                string _moddate, _filesize;
+                bool _suc = GlobalMethods.importdoctoPW(passedData.WorkSpaceSyncPWFolderID, _tmppath + "FTPFileSyncMetadata.txt", out _docid, out _moddate, out _filesize, out _curlogentry);
                 try
                 {
                     System.IO.File.Delete(_tmppath + "FTPFileSyncMetadata.txt");
@@ -4672,9 +4672,9 @@ namespace RenbeTix.ViewModels
                 }
                 Logger _curlogentry;
 
-                int _m;
-                string _metd, _sizee;
-                bool _suc = GlobalMethods.importdoctoPW(passedData.WorkSpaceSyncPWFolderID, _tmppath + "FileSyncMetadata.txt", out _m, out _metd, out _sizee, out _curlogentry);
+                int _docid;
+                string _moddate, _filesize;
+                bool _suc = GlobalMethods.importdoctoPW(passedData.WorkSpaceSyncPWFolderID, _tmppath + "FileSyncMetadata.txt", out _docid, out _moddate, out _filesize, out _curlogentry);
 
                 AddEntrytoLog(_curlogentry);
                 try
@@ -4800,18 +4800,18 @@ namespace RenbeTix.ViewModels
                         }
                     }
 
-                    int _m;
-                    string _metd, _sizee;
-                    Logger _updatemetadatalog;
-                    bool _suc = GlobalMethods.importdoctoPW(passedData.WorkSpaceSyncPWFolderID, _tmppath + "SyncLog.txt", out _m, out _metd, out _sizee, out _updatemetadatalog);
+                    int _docid;
+                    string _moddate, _filesize;
+                    Logger _curlogentry;
+                    bool _suc = GlobalMethods.importdoctoPW(passedData.WorkSpaceSyncPWFolderID, _tmppath + "SyncLog.txt", out _docid, out _moddate, out _filesize, out _curlogentry);
                     if (_suc)
                     {
-                        AddEntrytoLog(_updatemetadatalog);
+                        AddEntrytoLog(_curlogentry);
                         return true;
                     }
                     else
                     {
-                        AddEntrytoLog(_updatemetadatalog);
+                        AddEntrytoLog(_curlogentry);
                         return false;
                     }
 
@@ -4828,18 +4828,18 @@ namespace RenbeTix.ViewModels
                         }
                     }
 
-                    int _m;
-                    string _metd, _sizee;
-                    Logger _updatemetadatalog;
-                    bool _suc = GlobalMethods.importdoctoPW(passedData.WorkSpaceSyncPWFolderID, _tmppath + "SyncLog.txt", out _m, out _metd, out _sizee, out _updatemetadatalog);
+                    int _docid;
+                    string _moddate, _filesize;
+                    Logger _curlogentry;
+                    bool _suc = GlobalMethods.importdoctoPW(passedData.WorkSpaceSyncPWFolderID, _tmppath + "SyncLog.txt", out _docid, out _moddate, out _filesize, out _curlogentry);
                     if (_suc)
                     {
-                        AddEntrytoLog(_updatemetadatalog);
+                        AddEntrytoLog(_curlogentry);
                         return true;
                     }
                     else
                     {
-                        AddEntrytoLog(_updatemetadatalog);
+                        AddEntrytoLog(_curlogentry);
                         return false;
                     }
 
